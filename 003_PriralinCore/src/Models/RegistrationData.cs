@@ -1,5 +1,3 @@
-using Nager.Date;
-
 namespace Priralin.Core.Models
 {
     /// <summary>

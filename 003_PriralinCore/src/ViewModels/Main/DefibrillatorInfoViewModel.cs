@@ -51,7 +51,7 @@ public class DefibrillatorInfoViewModel : BaseViewModel
         this.Disclaimer =
             ReactiveCommand.CreateFromTask(() =>
                 this.NavigationService.PushAsync<WebViewViewModel>(new WebViewViewModel(
-                    InfoUrl.Defibrillator)));
+                    InfoUrl.Defibrillator, true)));
         
         this.Title = this._defibrillator.SiteName;
         this.UpdateOpeningHours();

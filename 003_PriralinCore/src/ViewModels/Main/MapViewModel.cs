@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Priralin.Core.Dto;
 using Priralin.Core.Extensions;
 using Priralin.Core.Models;
-using Priralin.Core.Resources;
 using Priralin.Core.Services;
 using Priralin.Core.Utils;
 using Priralin.Gps;

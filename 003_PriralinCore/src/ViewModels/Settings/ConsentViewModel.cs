@@ -102,7 +102,7 @@ namespace Priralin.Core.ViewModels.Settings
             base.OnError(context, exception);
             if (context == RegisterEmailSMS)
             {
-                _toastService.ShowToast(Localization.RegisterErrorMessage);
+                _toastService.ShowToast(Localization.RegisterErrorMessage, IToastService.Duration.Long);
             }
         }
 

@@ -6,7 +6,6 @@ using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Extensions.Logging;
 using ReactiveUI;
-using Tormelia.Core.Extended.Navigation;
 using System;
 using System.Reactive;
 using System.Reactive.Linq;
@@ -74,10 +73,10 @@ public class SettingsViewModel : BaseViewModel
         ChangeCoordinateFormat
             .Subscribe(format =>
             {
-                // The delegate may return null, which is stored as-is in a non-nullable enum
-                // property.
-                appState.CoordinateFormat = format;
-                CoordinateFormat = format;
+                // A cancelled dialog returns null and leaves the format unchanged.
+                if (format is null) return;
+                appState.CoordinateFormat = format.Value;
+                CoordinateFormat = format.Value;
             });
 
         ChangeEmergencyNumbers = ReactiveCommand.CreateFromTask<EmergencyNumbers?, EmergencyNumbers?>(

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+
+namespace Priralin.Core.Api;
+
+/// <summary>
+/// Derives every server URL from one root: the PRIRALIN_SERVER_URL environment variable, or the
+/// local stand-in server (stubs/Server) at http://localhost:5113/ when it is unset.
+/// </summary>
+public class ApiConfiguration : IApiConfiguration
+{
+    public const string ServerUrlVariable = "PRIRALIN_SERVER_URL";
+    public const string DefaultServerUrl = "http://localhost:5113/";
+
+    public ApiConfiguration()
+        : this(Environment.GetEnvironmentVariable(ServerUrlVariable))
+    {
+    }
+
+    public ApiConfiguration(string? serverUrl)
+    {
+        var root = string.IsNullOrWhiteSpace(serverUrl) ? DefaultServerUrl : serverUrl.TrimEnd('/') + "/";
+        BaseUrl = root + "api/";
+        BaseUrlV3 = root + "api/v3/";
+        ProxyServers = new[] { root + "proxy1/", root + "proxy2/" };
+        DefibrillatorProviderServerUrl = root + "data/";
+    }
+
+    public string BaseUrl { get; }
+    public string BaseUrlV3 { get; }
+    public IReadOnlyCollection<string> ProxyServers { get; }
+    public string DefibrillatorProviderServerUrl { get; }
+}

@@ -1,0 +1,11 @@
+namespace Priralin.Gps;
+
+/// <summary>
+/// Accuracy against battery use.
+/// </summary>
+public enum GpsPriority
+{
+    Balanced,
+    Highest,
+    Lowest,
+}

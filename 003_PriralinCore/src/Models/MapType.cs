@@ -1,0 +1,8 @@
+namespace Priralin.Core.Models;
+
+public enum MapType
+{
+    Street,
+    Satellite,
+    Terrain,
+}

@@ -1,0 +1,8 @@
+namespace Priralin.Core.Services;
+
+public enum DialogActionType
+{
+    Positive,
+    Neutral,
+    Cancel,
+}

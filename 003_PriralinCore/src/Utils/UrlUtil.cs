@@ -1,0 +1,30 @@
+using Priralin.Core.ViewModels;
+
+namespace Priralin.Core.Utils;
+
+public static class UrlUtil
+{
+    private const string BaseUrl = "https://info.priralin.example";
+
+    /// <summary>
+    /// The page in Norwegian for nb, nn and no, otherwise in English, e.g.
+    /// https://info.priralin.example/no/terms.html.
+    /// </summary>
+    public static string GetUrl(InfoUrl infoUrl, string twoLetterLanguage)
+    {
+        var language = twoLetterLanguage?.ToLowerInvariant() is "nb" or "nn" or "no" ? "no" : "en";
+        var page = infoUrl switch
+        {
+            InfoUrl.OutsideNorway => "outside-norway",
+            InfoUrl.Defibrillator => "defibrillator",
+            InfoUrl.Permissions => "permissions",
+            InfoUrl.Phone => "phone",
+            InfoUrl.Consent => "consent",
+            InfoUrl.PrivacyPolicy => "privacy-policy",
+            InfoUrl.Terms => "terms",
+            _ => throw new ArgumentOutOfRangeException(nameof(infoUrl), infoUrl, null)
+        };
+
+        return $"{BaseUrl}/{language}/{page}.html";
+    }
+}

@@ -1,0 +1,7 @@
+namespace Priralin.Core.ViewModels.Main;
+
+public enum NotificationType
+{
+    Info,
+    Warning,
+}

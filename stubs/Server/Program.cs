@@ -1,0 +1,2 @@
+// Stands in for the app's servers; see ServerApp.cs and README.md.
+Priralin.Server.ServerApp.Create(args).Run();
