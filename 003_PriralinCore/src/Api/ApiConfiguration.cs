@@ -13,12 +13,8 @@ public class ApiConfiguration : IApiConfiguration
     public const string DefaultServerUrl = "http://localhost:5113/";
 
     public ApiConfiguration()
-        : this(Environment.GetEnvironmentVariable(ServerUrlVariable))
     {
-    }
-
-    public ApiConfiguration(string? serverUrl)
-    {
+        var serverUrl = Environment.GetEnvironmentVariable(ServerUrlVariable);
         var root = string.IsNullOrWhiteSpace(serverUrl) ? DefaultServerUrl : serverUrl.TrimEnd('/') + "/";
         BaseUrl = root + "api/";
         BaseUrlV3 = root + "api/v3/";

@@ -17,6 +17,7 @@ public abstract class BaseViewModel : ReactiveObject, IActivatableViewModel, ILi
     private readonly CompositeDisposable _createDisposable = new();
     private readonly HashSet<object> _ignoredErrorCommands = new();
     private ILogger? _logger;
+    private LifecycleState _lifecycleState;
     private bool _isBusy;
     private int _busyCommands;
 
@@ -31,7 +32,7 @@ public abstract class BaseViewModel : ReactiveObject, IActivatableViewModel, ILi
 
     public ViewModelActivator Activator { get; } = new();
 
-    public LifecycleState CurrentState { get; private set; }
+    LifecycleState ILifecycleView.CurrentState => _lifecycleState;
 
     public bool IsBusy
     {
@@ -48,26 +49,26 @@ public abstract class BaseViewModel : ReactiveObject, IActivatableViewModel, ILi
     /// </summary>
     public void OnCreateSetup()
     {
-        if (CurrentState == LifecycleState.Created)
+        if (_lifecycleState == LifecycleState.Created)
         {
             return;
         }
 
         OnCreate();
         SetupCreateReactiveSubscriptions(_createDisposable);
-        CurrentState = LifecycleState.Created;
+        _lifecycleState = LifecycleState.Created;
     }
 
     public void OnDestroySetup()
     {
-        if (CurrentState != LifecycleState.Created)
+        if (_lifecycleState != LifecycleState.Created)
         {
             return;
         }
 
         _createDisposable.Clear();
         OnDestroy();
-        CurrentState = LifecycleState.Destroyed;
+        _lifecycleState = LifecycleState.Destroyed;
     }
 
     /// <summary>
