@@ -46,6 +46,47 @@ namespace Tormelia.Droid.Extended
         /// </summary>
         protected virtual bool ShouldManageReactiveSubscriptions => true;
 
+        private Microsoft.Extensions.Logging.ILogger? _logger;
+
+        /// <summary>
+        /// The layout set as the content view during creation; 0 sets none.
+        /// </summary>
+        protected virtual int ContentViewId => 0;
+
+        /// <summary>
+        /// When true, the AndroidX splash screen is installed before the activity is created.
+        /// </summary>
+        protected virtual bool ShowSplashScreen => false;
+
+        protected Microsoft.Extensions.Logging.ILogger Logger => _logger ??=
+            App.IoCProvider?.GetService<Microsoft.Extensions.Logging.ILoggerFactory>()?.CreateLogger(GetType().FullName!)
+            ?? Microsoft.Extensions.Logging.Abstractions.NullLogger.Instance;
+
+        /// <summary>
+        /// Sets the content view and then builds the user interface, so a subclass of BaseActivity of TViewModel
+        /// already has its view model there.
+        /// </summary>
+        protected override void OnCreate(global::Android.OS.Bundle? savedInstanceState)
+        {
+            if (ShowSplashScreen)
+            {
+                AndroidX.Core.SplashScreen.SplashScreen.InstallSplashScreen(this);
+            }
+
+            base.OnCreate(savedInstanceState);
+
+            if (ContentViewId != 0)
+            {
+                SetContentView(ContentViewId);
+            }
+
+            SetupUserInterface(savedInstanceState);
+        }
+
+        protected virtual void SetupUserInterface(global::Android.OS.Bundle? savedInstanceState)
+        {
+        }
+
         protected override void OnResume()
         {
             base.OnResume();

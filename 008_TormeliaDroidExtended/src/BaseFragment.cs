@@ -118,8 +118,7 @@ namespace Tormelia.Droid.Extended
         private TViewModel? _viewModel;
 
         /// <summary>
-        /// Overriding this has no effect on storage: OnCreate always passes the fragment itself to
-        /// the provider.
+        /// The store the view-model is kept in; the fragment's own by default.
         /// </summary>
         protected virtual AndroidX.Lifecycle.IViewModelStoreOwner ViewModelStoreOwner => this;
 
@@ -177,7 +176,7 @@ namespace Tormelia.Droid.Extended
             if (ShouldStoreViewModelWithLifecycle)
             {
                 // The provider must exist before CreateViewModel, which looks in the store first.
-                _viewModelProvider = new ViewModelProviderImpl(this);
+                _viewModelProvider = new ViewModelProviderImpl(ViewModelStoreOwner);
 
                 if (_viewModel != null)
                 {

@@ -39,9 +39,9 @@ namespace Tormelia.Droid.Extended.RxPlatformExtensions
                 void SetEnabled(IMenuItem item, bool enabled)
                 {
                     item.SetEnabled(enabled);
-                    if (menuItem.Icon != null)
+                    if (item.Icon != null)
                     {
-                        menuItem.Icon.Alpha = enabled ? 255 : 125;
+                        item.Icon.Alpha = enabled ? 255 : 125;
                     }
                 }
 
