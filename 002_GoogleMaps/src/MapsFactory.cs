@@ -16,7 +16,7 @@ namespace GoogleMaps
         /// The returned view and lifecycle belong together; the host must forward its lifecycle
         /// calls to this object.
         /// </summary>
-        public (View View, IMapLifecycle MapLifecycle) CreateMapView(Context context)
+        public (View, IMapLifecycle) CreateMapView(Context context)
         {
             var mapView = new MapView(context);
             var mapLifecycle = new MapLifecycle(mapView);

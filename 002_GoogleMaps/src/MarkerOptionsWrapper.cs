@@ -65,10 +65,9 @@ namespace GoogleMaps
         public IMarkerOptions SetIcon(IBitmapDescriptor bitmapDescriptor)
         {
             Icon = bitmapDescriptor;
-            // Passes the interface straight to the native call; this relies on an implicit
-            // conversion from the Extensions namespace, so a descriptor not made by this library
-            // may not convert.
-            Native.SetIcon(bitmapDescriptor);
+            // Unwraps to the native descriptor; a descriptor not made by this library fails the
+            // cast.
+            Native.SetIcon(bitmapDescriptor.ToNative());
             return this;
         }
 

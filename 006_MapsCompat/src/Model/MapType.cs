@@ -1,8 +1,7 @@
 namespace MapsCompat.Model;
 
 /// <summary>
-/// Map style, numbered as the native map types (none 0, normal 1, satellite 2, terrain 3). NormalMaptype and
-/// SatelliteMaptype are the names the app uses for the same values.
+/// Map style, numbered as the native map types (none 0, normal 1, satellite 2, terrain 3).
 /// </summary>
 public enum MapType
 {
@@ -10,6 +9,4 @@ public enum MapType
     MapTypeNormal = 1,
     MapTypeSatellite = 2,
     MapTypeTerrain = 3,
-    NormalMaptype = MapTypeNormal,
-    SatelliteMaptype = MapTypeSatellite,
 }

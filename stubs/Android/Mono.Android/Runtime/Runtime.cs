@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android's binding plumbing (Android.Runtime, Java.Interop): handle ownership, [Register],
 // peer members and argument values. Calls into "Java" through JniPeerMembers go to bodies registered with
-// AndroidStandIn.JavaMethods, since there is no JVM to run them.
+// AndroidStandIn.JavaMethods, since there is no JVM to run them; JavaMethods.Calls records each call.
 using System.Collections;
 using Java.Interop;
 
@@ -202,9 +202,8 @@ namespace Java.Interop
 
             private object? Call(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters)
             {
-                var count = AndroidStandIn.JavaMethods.ArgumentCount(encodedMember);
-                var args = new JniArgumentValue[count];
-                for (var i = 0; i < count; i++)
+                var args = new JniArgumentValue[AndroidStandIn.JavaMethods.ParameterTypes(encodedMember).Length];
+                for (var i = 0; i < args.Length; i++)
                 {
                     args[i] = parameters[i];
                 }
@@ -219,12 +218,28 @@ namespace AndroidStandIn
 {
     /// <summary>
     /// Not Android: the Java-side bodies of bound classes. A binding calls "name.(sig)" on a Java class through
-    /// JniPeerMembers; the body registered here for that class and member runs instead of Java code. A call
-    /// with no body throws, so a missing piece shows up instead of doing nothing.
+    /// JniPeerMembers; the call is recorded in <see cref="Calls"/> and the body registered here for that class and
+    /// member runs instead of Java code. A call with no body throws, so a missing piece shows up instead of doing
+    /// nothing.
     /// </summary>
     public static class JavaMethods
     {
         private static readonly Dictionary<(string, string), Func<IJavaPeerable, JniArgumentValue[], object?>> Bodies = new();
+        private static readonly List<JavaCall> CallList = new();
+
+        static JavaMethods() => CircleIndicatorJava.Register();
+
+        /// <summary>Every call that reached the Java side, in order.</summary>
+        public static IReadOnlyList<JavaCall> Calls
+        {
+            get
+            {
+                lock (CallList)
+                {
+                    return CallList.ToList();
+                }
+            }
+        }
 
         public static void Register(string jniClass, string encodedMember, Func<IJavaPeerable, JniArgumentValue[], object?> body)
         {
@@ -236,6 +251,28 @@ namespace AndroidStandIn
 
         internal static object? Invoke(string jniClass, string encodedMember, IJavaPeerable self, JniArgumentValue[] args)
         {
+            var types = ParameterTypes(encodedMember);
+            var call = new JavaCall(jniClass, encodedMember, self, args.Select((a, i) => types[i] switch
+            {
+                'Z' => a.AsBoolean,
+                'J' => a.AsInt64,
+                'F' => a.AsSingle,
+                'D' => a.AsDouble,
+                'L' => (object?)a.AsObject<Android.Runtime.IJavaObject>(),
+                _ => a.AsInt32,
+            }).ToArray());
+            lock (CallList)
+            {
+                CallList.Add(call);
+            }
+
+            var isConstructor = encodedMember.StartsWith("<init>.", StringComparison.Ordinal);
+            if (isConstructor && self is Android.Views.View view && types.StartsWith('L'))
+            {
+                // Every Java view constructor begins in View's, which keeps the context and reads the attributes.
+                view.Construct(call.Arguments[0] as Android.Content.Context, call.Arguments.ElementAtOrDefault(1) as Android.Util.IAttributeSet);
+            }
+
             Func<IJavaPeerable, JniArgumentValue[], object?>? body;
             lock (Bodies)
             {
@@ -244,45 +281,50 @@ namespace AndroidStandIn
 
             if (body == null)
             {
-                if (encodedMember.StartsWith("<init>.", StringComparison.Ordinal))
-                {
-                    return null;
-                }
-
-                throw new Java.Lang.UnsupportedOperationException($"No Java body for {jniClass}.{encodedMember}");
+                return isConstructor ? null : throw new Java.Lang.UnsupportedOperationException($"No Java body for {jniClass}.{encodedMember}");
             }
 
             return body(self, args);
         }
 
-        /// <summary>Counts the parameters in a JNI signature such as "name.(IILjava/lang/String;)V".</summary>
-        internal static int ArgumentCount(string encodedMember)
+        /// <summary>The parameter types of a JNI signature such as "name.(I[ILjava/lang/String;)V" ("ILL").</summary>
+        internal static string ParameterTypes(string encodedMember)
         {
             var start = encodedMember.IndexOf('(');
             var end = encodedMember.IndexOf(')');
-            if (start < 0 || end < start)
-            {
-                return 0;
-            }
-
-            var count = 0;
-            for (var i = start + 1; i < end; i++)
+            var types = new System.Text.StringBuilder();
+            for (var i = start + 1; start >= 0 && i < end; i++)
             {
                 var c = encodedMember[i];
-                while (c == '[')
+                if (c == '[')
                 {
-                    c = encodedMember[++i];
+                    while (encodedMember[++i] == '[')
+                    {
+                    }
+
+                    c = 'L';
                 }
 
-                if (c == 'L')
+                if (encodedMember[i] == 'L')
                 {
                     i = encodedMember.IndexOf(';', i);
                 }
 
-                count++;
+                types.Append(c);
             }
 
-            return count;
+            return types.ToString();
         }
+    }
+
+    /// <summary>Not Android: one call that reached the Java side, with its arguments as .NET values or Java objects.</summary>
+    public sealed record JavaCall(string JavaClass, string Member, IJavaPeerable Self, IReadOnlyList<object?> Arguments)
+    {
+        public override string ToString() => $"{JavaClass} {Member.Replace(".(", "(")} [{string.Join(", ", Arguments.Select(a => a switch
+        {
+            null => "null",
+            Java.Lang.Object o and not Java.Lang.String => Java.Lang.Class.FromType(o.GetType()).Name,
+            _ => a.ToString(),
+        }))}]";
     }
 }

@@ -90,14 +90,7 @@ namespace Android.Views
         {
         }
 
-        public View(Context? context, IAttributeSet? attrs, int defStyleAttr, int defStyleRes)
-        {
-            Context = context!;
-            if (attrs is XmlAttributeSet xml)
-            {
-                ApplyAttributes(xml);
-            }
-        }
+        public View(Context? context, IAttributeSet? attrs, int defStyleAttr, int defStyleRes) => Construct(context, attrs);
 
         protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
@@ -106,7 +99,17 @@ namespace Android.Views
 
         public event PropertyChangedEventHandler? PropertyChanged;
 
-        public Context Context { get; }
+        public Context Context { get; private set; }
+
+        /// <summary>Not Android API: the work of View's constructor, also run when a bound view is made through JNI.</summary>
+        internal void Construct(Context? context, IAttributeSet? attrs)
+        {
+            Context = context!;
+            if (attrs is XmlAttributeSet xml)
+            {
+                ApplyAttributes(xml);
+            }
+        }
 
         public Resources Resources => Context.Resources;
 

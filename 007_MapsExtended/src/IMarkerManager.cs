@@ -1,0 +1,6 @@
+namespace MapsExtended;
+
+public interface IMarkerManager
+{
+    IMarkerCollection NewCollection();
+}
