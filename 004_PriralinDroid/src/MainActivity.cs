@@ -38,6 +38,7 @@ using Serilog;
 using Xamarin.Android.Net;
 using SQLitePCL;
 using Application = Android.App.Application;
+using PreserveAttribute = Android.Runtime.PreserveAttribute;
 using System.Net.Http;
 using AndroidX.Lifecycle;
 using AActivity = Android.App.Activity;

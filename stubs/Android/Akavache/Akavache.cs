@@ -1,9 +1,6 @@
 // Stand-in for Akavache's BlobCache start-up and shut-down (Akavache.Sqlite3.Registrations.Start and
 // Akavache.BlobCache.Shutdown). No cache is opened here: the app keeps its data elsewhere, so start-up only
 // records the application name and runs the SQLite initialiser it is given, and shut-down completes at once.
-using System.Reactive;
-using System.Reactive.Linq;
-
 namespace Akavache
 {
     public static class BlobCache
@@ -19,11 +16,11 @@ namespace Akavache
 
         public static bool IsShutdown { get; private set; }
 
-        /// <summary>Flushes and closes the caches; the observable completes when that is done.</summary>
-        public static IObservable<Unit> Shutdown()
+        /// <summary>Flushes and closes the caches; the task completes when that is done.</summary>
+        public static Task Shutdown()
         {
             IsShutdown = true;
-            return Observable.Return(Unit.Default);
+            return Task.CompletedTask;
         }
     }
 }

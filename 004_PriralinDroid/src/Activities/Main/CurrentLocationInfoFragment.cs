@@ -161,7 +161,7 @@ namespace Priralin.Droid.Activities.Main
             _lottieAnimationView.CancelAnimation();
             switch (uiState)
             {
-                case CurrentLocationInfoUIState.Paused or CurrentLocationInfoUIState.Finding or CurrentLocationInfoUIState.Requesting:
+                case CurrentLocationInfoUIState.NoGps or CurrentLocationInfoUIState.LocationAccuracy or CurrentLocationInfoUIState.NoLocation:
                     _lottieAnimationView.SetAnimation(GetLottieAnimationResource(uiState));
                     // Run after SetAnimation, since loading a new composition replaces the layers
                     // the color callback applied to.
@@ -189,9 +189,9 @@ namespace Priralin.Droid.Activities.Main
         {
             return uiState switch
             {
-                CurrentLocationInfoUIState.Paused => Resource.String.error_location_position_not_working,
-                CurrentLocationInfoUIState.Finding => Resource.String.finding_location,
-                CurrentLocationInfoUIState.Requesting => Resource.String.requesting_location,
+                CurrentLocationInfoUIState.NoGps => Resource.String.error_location_position_not_working,
+                CurrentLocationInfoUIState.LocationAccuracy => Resource.String.finding_location,
+                CurrentLocationInfoUIState.NoLocation => Resource.String.requesting_location,
                 _ => throw new ArgumentOutOfRangeException(nameof(uiState), uiState, null)
             };
         }
@@ -200,9 +200,9 @@ namespace Priralin.Droid.Activities.Main
         {
             return uiState switch
             {
-                CurrentLocationInfoUIState.Paused => Resource.Raw.animation_no_connection,
-                CurrentLocationInfoUIState.Finding => Resource.Raw.animation_location_finding,
-                CurrentLocationInfoUIState.Requesting => Resource.Raw.animation_location_request,
+                CurrentLocationInfoUIState.NoGps => Resource.Raw.animation_no_connection,
+                CurrentLocationInfoUIState.LocationAccuracy => Resource.Raw.animation_location_finding,
+                CurrentLocationInfoUIState.NoLocation => Resource.Raw.animation_location_request,
                 _ => throw new ArgumentOutOfRangeException(nameof(uiState), uiState, null)
             };
         }

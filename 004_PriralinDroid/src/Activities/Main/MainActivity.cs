@@ -146,17 +146,17 @@ public class MainActivity : BaseActivity<MainViewModel>, IMainViewUIDelegate, IM
 
         // Drop the registration fragment reference once registration is left so a later Register
         // state builds a new fragment.
-        if (state != MainUIState.Register && _registrationFragment is not null)
+        if (state != MainUIState.Registration && _registrationFragment is not null)
         {
             _registrationFragment = null;
         }
 
         switch (state)
         {
-            case MainUIState.Register:
+            case MainUIState.Registration:
                 ShowRegistrationUI(viewModel.RegistrationViewModel);
                 break;
-            case MainUIState.Main:
+            case MainUIState.Map:
                 // The unused-app restrictions check runs at most once per activity instance, on
                 // the first switch to the Main state.
                 if (_didCheckRestrictionPermission is false)
@@ -175,8 +175,6 @@ public class MainActivity : BaseActivity<MainViewModel>, IMainViewUIDelegate, IM
                     HideTopFragment();
                 }
 
-                break;
-            case MainUIState.None:
                 break;
             default:
                 throw new ArgumentOutOfRangeException(nameof(state), state, null);
@@ -237,7 +235,7 @@ public class MainActivity : BaseActivity<MainViewModel>, IMainViewUIDelegate, IM
 
     public void HideDefibrillatorInfo()
     {
-        if (IsHeaderOpen && ViewModel.UIState == MainUIState.Main)
+        if (IsHeaderOpen && ViewModel.UIState == MainUIState.Map)
         {
             ShowCurrentLocationInfoUI();
         }
@@ -405,7 +403,7 @@ public class MainActivity : BaseActivity<MainViewModel>, IMainViewUIDelegate, IM
     /// </summary>
     private void HandleIsHeaderOpen(bool isOpen, AndroidX.Fragment.App.Fragment fragment = null)
     {
-        if (ViewModel.UIState != MainUIState.Main)
+        if (ViewModel.UIState != MainUIState.Map)
             return;
 
         SetHeaderIconToolbar(isOpen);
@@ -532,7 +530,7 @@ public class MainActivity : BaseActivity<MainViewModel>, IMainViewUIDelegate, IM
                     TransitionManager.BeginDelayedTransition(topContainer, autoTransition);
                     topContainer = null;
                 }));
-            }));
+            }, null));
     }
 
     private void HideTopFragment()
@@ -554,7 +552,7 @@ public class MainActivity : BaseActivity<MainViewModel>, IMainViewUIDelegate, IM
                 var autoTransition = new AutoTransition();
                 autoTransition.SetDuration(200);
                 TransitionManager.BeginDelayedTransition(topContainer, autoTransition);
-            }));
+            }, null));
     }
 
     private void SetupFragments(MainViewModel viewModel)

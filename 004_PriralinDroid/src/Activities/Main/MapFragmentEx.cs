@@ -286,13 +286,12 @@ public class MapFragmentEx : BaseMainFragment<MapViewModel>, IMainFragment, IOnM
 
     private void SetMapType(MapType mapType)
     {
-        // Hybrid is shown as the plain satellite type, and any unknown value falls back to the
-        // normal map.
+        // Terrain, and any unknown value, falls back to the normal map.
         _compatMap!.MapType = mapType switch
         {
-            MapType.Normal => MapsCompat.Model.MapType.NormalMaptype,
-            MapType.Hybrid => MapsCompat.Model.MapType.SatelliteMaptype,
-            _ => MapsCompat.Model.MapType.NormalMaptype
+            MapType.Street => MapsCompat.Model.MapType.MapTypeNormal,
+            MapType.Satellite => MapsCompat.Model.MapType.MapTypeSatellite,
+            _ => MapsCompat.Model.MapType.MapTypeNormal
         };
     }
 
@@ -522,9 +521,9 @@ public class MapFragmentEx : BaseMainFragment<MapViewModel>, IMainFragment, IOnM
                 // Every item carries one icon per open status, so changing CurrentState changes
                 // the icon without building the item again.
                 var icons = new BitmapDescriptorBuilder()
-                    .AddIcon((int)OpenStatus.Open, OpenStatus.Open.ToResourceMarkerId())
-                    .AddIcon((int)OpenStatus.Closed, OpenStatus.Closed.ToResourceMarkerId())
-                    .AddIcon((int)OpenStatus.Schedule, OpenStatus.Schedule.ToResourceMarkerId())
+                    .AddIcon((int)OpenStatus.Open, OpenStatus.Open.ToResourceMarkerId(), null)
+                    .AddIcon((int)OpenStatus.Closed, OpenStatus.Closed.ToResourceMarkerId(), null)
+                    .AddIcon((int)OpenStatus.Schedule, OpenStatus.Schedule.ToResourceMarkerId(), null)
                     .Build();
                 clusterItem.SetIcons(icons);
                 clusterItem.CurrentState = (int)def.IsOpen();

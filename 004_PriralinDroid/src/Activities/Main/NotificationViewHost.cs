@@ -77,7 +77,7 @@ public class NotificationViewHost : ReactiveViewHost<NotificationViewModel>
     {
         View = view;
         _colorsMap[NotificationType.Info] = new Color(ContextCompat.GetColor(context, Resource.Color.notification_background_color_info));
-        _colorsMap[NotificationType.Alert] = new Color(ContextCompat.GetColor(context, Resource.Color.notification_background_color_alert));
+        _colorsMap[NotificationType.Warning] = new Color(ContextCompat.GetColor(context, Resource.Color.notification_background_color_alert));
         _textView = view.FindViewById<TextView>(Resource.Id.textview_label)!;
         _textView.Text = "";
         TextViewCompat.SetAutoSizeTextTypeUniformWithConfiguration(_textView,12, 16, 2, 2);
@@ -98,7 +98,7 @@ public class NotificationViewHost : ReactiveViewHost<NotificationViewModel>
 
     private void UpdateBackgroundColor(NotificationType notificationType)
     {
-        // The indexer throws for any type missing from the map; only Info and Alert are filled in.
+        // The indexer throws for any type missing from the map; only Info and Warning are filled in.
         View!.SetBackgroundColor(_colorsMap[notificationType]);
     }
 }

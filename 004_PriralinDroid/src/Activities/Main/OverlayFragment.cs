@@ -152,12 +152,12 @@ public class OverlayFragment : BaseMainFragment<MainViewModel>, IMainFragment {
     protected override void SetupReactiveSubscriptions(MainViewModel viewModel, CompositeDisposable disp) {
         base.SetupReactiveSubscriptions(viewModel, disp);
         
-        // Map controls show only with location permission and in Placing or Maps. This can
+        // Map controls show only with location permission and on the map. This can
         // override the visibility set by UpdateUIStateInternal, whichever runs last.
         viewModel.WhenAnyValue(
                 vm => vm.HaveLocationPermission,
                 vm => vm.UIState,
-                (haveLocation,  uiState) => haveLocation && (uiState is MainUIState.Placing or MainUIState.Maps)
+                (haveLocation,  uiState) => haveLocation && (uiState is MainUIState.Map)
             )
             .Subscribe(ShowMapsUI)
             .DisposeWith(disp);
@@ -167,12 +167,12 @@ public class OverlayFragment : BaseMainFragment<MainViewModel>, IMainFragment {
             .DisposeWith(disp);
 
         // Region: One Touch Buttons
-        this.BindCommand(viewModel, vm => vm.PlaceCall, v => v._fireView, Observable.Return(EmergencyType.Fire))
+        this.BindCommand(viewModel, vm => vm.PlaceCall, v => v._fireView, Observable.Return(EmergencyType.Fire110))
             .DisposeWith(disp);
         // Each one-touch button passes a fixed EmergencyType as the PlaceCall parameter.
-        this.BindCommand(viewModel, vm => vm.PlaceCall, v => v._healthView, Observable.Return(EmergencyType.Health))
+        this.BindCommand(viewModel, vm => vm.PlaceCall, v => v._healthView, Observable.Return(EmergencyType.Amk113))
             .DisposeWith(disp);
-        this.BindCommand(viewModel, vm => vm.PlaceCall, v => v._policeView, Observable.Return(EmergencyType.Police))
+        this.BindCommand(viewModel, vm => vm.PlaceCall, v => v._policeView, Observable.Return(EmergencyType.Police112))
             .DisposeWith(disp);
 
         // Location handling
@@ -209,19 +209,17 @@ public class OverlayFragment : BaseMainFragment<MainViewModel>, IMainFragment {
     }
 
     /// <summary>
-    /// The call buttons stay visible in every state. Placing leaves the map controls as they are.
+    /// The call buttons stay visible in every state. Registration hides the map controls.
     /// </summary>
     private void UpdateUIStateInternal(MainUIState uiState) {
         ShowCallsUI(true);
         
         switch (uiState) {
-            case MainUIState.Calls:
+            case MainUIState.Registration:
                 ShowMapsUI(false);
                 break;
-            case MainUIState.Maps:
+            case MainUIState.Map:
                 ShowMapsUI(true);
-                break;
-            case MainUIState.Placing:
                 break;
             default:
                 throw new ArgumentOutOfRangeException(nameof(uiState), uiState, null);
@@ -269,9 +267,9 @@ public class OverlayFragment : BaseMainFragment<MainViewModel>, IMainFragment {
         catch (Exception ex) {
             Log.Error(Tag, ex.ToString());
             if (ex is ResolvableApiException resolvable) {
-                // The result comes back to the activity under MainActivity.LocationSettings, not
+                // The result comes back to the activity under RequestLocationPermission, not
                 // to this fragment.
-                resolvable.StartResolutionForResult(Activity!, MainActivity.LocationSettings);
+                resolvable.StartResolutionForResult(Activity!, MainActivity.RequestLocationPermission);
             }
         }
     }

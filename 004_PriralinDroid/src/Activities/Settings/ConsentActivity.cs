@@ -167,36 +167,36 @@ public class ConsentActivity : BaseActivity<ConsentViewModel>
 
     private void UpdateUI(ConsentAgreed consentAgreed)
     {
-        // Dismiss hides the whole button row and returns early, so the texts, cancel visibility
+        // NA hides the whole button row and returns early, so the texts, cancel visibility
         // and margin keep whatever the previous state set.
-        if (consentAgreed == ConsentAgreed.Dismiss) {
+        if (consentAgreed == ConsentAgreed.NA) {
             _viewButtons!.Visibility = ViewStates.Gone;
             return;
         }
 
         _okButton!.Text = GetOkButtonText(consentAgreed);
         _agreeInfo!.Text = GetAgreeInfoText(consentAgreed);
-        _cancelButton!.Visibility = consentAgreed == ConsentAgreed.Initial ? ViewStates.Visible : ViewStates.Gone;
-        // In the Initial state the cancel button sits below OK, so OK needs no bottom margin;
+        _cancelButton!.Visibility = consentAgreed == ConsentAgreed.NotSet ? ViewStates.Visible : ViewStates.Gone;
+        // In the NotSet state the cancel button sits below OK, so OK needs no bottom margin;
         // otherwise OK is alone and reuses its left margin as bottom spacing.
         if (_okButton.LayoutParameters is MarginLayoutParams layoutParams)
-            layoutParams.BottomMargin = consentAgreed == ConsentAgreed.Initial ? 0 : layoutParams.LeftMargin;
+            layoutParams.BottomMargin = consentAgreed == ConsentAgreed.NotSet ? 0 : layoutParams.LeftMargin;
     }
 
     /// <summary>
-    /// Initial shows the agree wording; every other state that reaches this method shows the
+    /// NotSet shows the agree wording; every other state that reaches this method shows the
     /// logged-in wording.
     /// </summary>
     private string GetOkButtonText(ConsentAgreed consentAgreed) =>
         GetString(
-            consentAgreed == ConsentAgreed.Initial
+            consentAgreed == ConsentAgreed.NotSet
                 ? Resource.String.consent_ok_agree
                 : Resource.String.consent_ok_loggedin
         );
 
     private string GetAgreeInfoText(ConsentAgreed consentAgreed) =>
         GetString(
-            consentAgreed == ConsentAgreed.Initial
+            consentAgreed == ConsentAgreed.NotSet
                 ? Resource.String.consent_agree
                 : Resource.String.consent_agree_loggedin
         );

@@ -16,7 +16,6 @@ using AndroidX.RecyclerView.Widget;
 using Google.Android.Material.BottomSheet;
 using Google.Android.Material.Dialog;
 using Priralin.Core.ViewModels.Settings;
-using Priralin.Droid.Components;
 using Priralin.Droid.Util;
 using Java.Lang;
 using ReactiveUI;

@@ -86,6 +86,8 @@ namespace AndroidX.Core.Content
 {
     public static class ContextCompat
     {
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => context.CheckSelfPermission(permission);
+
         public static int GetColor(Context context, int id) => context.Resources.GetColor(id, context.Theme).ToArgb();
 
         public static Drawable? GetDrawable(Context context, int id) => context.Resources.GetDrawable(id, context.Theme);

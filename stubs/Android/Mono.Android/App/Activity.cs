@@ -139,6 +139,31 @@ namespace Android.App
         {
         }
 
+        private readonly List<IActivityLifecycleCallbacks> _activityCallbacks = new();
+
+        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback)
+        {
+            lock (_activityCallbacks)
+            {
+                _activityCallbacks.Add(callback);
+            }
+        }
+
+        internal void DispatchActivityLifecycle(Action<IActivityLifecycleCallbacks> dispatch)
+        {
+            lock (_activityCallbacks)
+            {
+                _activityCallbacks.ToList().ForEach(dispatch);
+            }
+        }
+
+        /// <summary>Told from Activity.OnCreate and OnResume (the base methods), as Android does.</summary>
+        public interface IActivityLifecycleCallbacks : IJavaObject
+        {
+            void OnActivityCreated(Activity activity, Bundle? savedInstanceState);
+            void OnActivityResumed(Activity activity);
+        }
+
         public virtual void OnTerminate()
         {
         }
@@ -275,6 +300,11 @@ namespace Android.App
 
         public void Recreate() => AndroidHost.Activities.RecreateLater(this);
 
+        /// <summary>Not Android API: what SetTaskDescription was last given.</summary>
+        internal ActivityManager.TaskDescription? CurrentTaskDescription { get; private set; }
+
+        public void SetTaskDescription(ActivityManager.TaskDescription? taskDescription) => CurrentTaskDescription = taskDescription;
+
         public void RunOnUiThread(Action action)
         {
             if (Looper.MyLooper() == Looper.MainLooper)
@@ -381,7 +411,11 @@ namespace Android.App
         {
         }
 
-        protected virtual void OnCreate(Bundle? savedInstanceState) => _called = true;
+        protected virtual void OnCreate(Bundle? savedInstanceState)
+        {
+            _called = true;
+            Application.DispatchActivityLifecycle(c => c.OnActivityCreated(this, savedInstanceState));
+        }
 
         protected virtual void OnPostCreate(Bundle? savedInstanceState) => _called = true;
 
@@ -393,7 +427,11 @@ namespace Android.App
         {
         }
 
-        protected virtual void OnResume() => _called = true;
+        protected virtual void OnResume()
+        {
+            _called = true;
+            Application.DispatchActivityLifecycle(c => c.OnActivityResumed(this));
+        }
 
         protected virtual void OnPostResume() => _called = true;
 

@@ -199,6 +199,9 @@ namespace AndroidX.AppCompat.App
 
         public Button? GetButton(int whichButton) => _buttonViews.GetValueOrDefault(whichButton);
 
+        /// <summary>Not Android API: the rows of a single-choice list, in order.</summary>
+        public List<RadioButton> Items { get; } = new();
+
         protected override void OnCreate(Bundle? savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -217,6 +220,11 @@ namespace AndroidX.AppCompat.App
                 };
                 _buttonViews[which] = button;
                 Window.Content.AddView(button);
+            }
+
+            foreach (var item in Items)
+            {
+                Window.Content.AddView(item);
             }
         }
 
@@ -274,6 +282,19 @@ namespace AndroidX.AppCompat.App
             public virtual Builder SetNeutralButton(string? text, EventHandler<DialogClickEventArgs>? handler) => Button(DialogButtonType.Neutral, text, handler);
 
             public virtual Builder SetNeutralButton(int textId, EventHandler<DialogClickEventArgs>? handler) => Button(DialogButtonType.Neutral, Context.Resources.GetString(textId), handler);
+
+            public virtual Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs>? handler)
+            {
+                for (var i = 0; i < items.Length; i++)
+                {
+                    var which = i;
+                    var row = new RadioButton(Context) { Text = items[i], Checked = i == checkedItem };
+                    row.Click += (_, _) => handler?.Invoke(_dialog, new DialogClickEventArgs(which));
+                    _dialog.Items.Add(row);
+                }
+
+                return this;
+            }
 
             public virtual AlertDialog Create()
             {

@@ -71,6 +71,16 @@ namespace Android.Content
 
         public abstract Java.Lang.Object? GetSystemService(string name);
 
+        public Android.Content.PM.ApplicationInfo? ApplicationInfo => Android.Content.PM.ApplicationInfo.Instance;
+
+        public ContentResolver? ContentResolver => ContentResolver.Instance;
+
+        public Android.Content.PM.PackageManager? PackageManager => Android.Content.PM.PackageManager.Instance;
+
+        /// <summary>Answered by AndroidHost.IsPermissionGranted.</summary>
+        public Android.Content.PM.Permission CheckSelfPermission(string permission)
+            => AndroidHost.IsPermissionGranted(permission) ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied;
+
         public string GetString(int resId) => Resources.GetString(resId);
 
         public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
@@ -284,6 +294,9 @@ namespace Android.Content
             ExtrasForWrite.PutAll(extras);
             return this;
         }
+
+        /// <summary>No other apps are installed here: only an explicit intent (an activity of this app) resolves.</summary>
+        public ComponentName? ResolveActivity(Android.Content.PM.PackageManager packageManager) => ActivityType != null ? Component : null;
 
         public bool HasExtra(string name) => Extras?.ContainsKey(name) ?? false;
         public string? GetStringExtra(string name) => Extras?.GetString(name);

@@ -229,7 +229,19 @@ namespace AndroidStandIn
             Locator.CurrentMutable.Register(() => new AndroidCommandBinders(), typeof(ICreatesCommandBinding));
         }
 
-        internal static Java.Lang.Object? GetSystemService(string name) => null;
+        /// <summary>What Context.CheckSelfPermission answers; MAUI's Platform.Init(Application) points it at PhoneState.</summary>
+        public static Func<string, bool> IsPermissionGranted { get; set; } = _ => true;
+
+        /// <summary>An SMS arrives; one holding an app-specific token (SmsManager) fires that token's intent. False if none did.</summary>
+        public static bool ReceiveSms(string text)
+        {
+            var fired = false;
+            RunOnMain(() => fired = Android.Telephony.SmsManager.Default!.Receive(text));
+            return fired;
+        }
+
+        internal static Java.Lang.Object? GetSystemService(string name)
+            => name == Context.InputMethodService ? Android.Views.InputMethods.InputMethodManager.Instance : null;
 
         internal static void AddLog(LogPriority priority, string tag, string message)
         {

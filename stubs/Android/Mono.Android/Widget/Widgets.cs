@@ -205,6 +205,14 @@ namespace Android.Widget
         }
     }
 
+    [Register("android/widget/RadioButton", DoNotGenerateAcw = true)]
+    public class RadioButton : CompoundButton
+    {
+        public RadioButton(Context? context) : base(context)
+        {
+        }
+    }
+
     [Register("android/widget/CompoundButton", DoNotGenerateAcw = true)]
     public abstract class CompoundButton : Button
     {

@@ -1,0 +1,8 @@
+using Priralin.Core.Dto;
+
+namespace Priralin.Droid.Activities.Main;
+
+public interface IMainFragmentHost
+{
+    void ShowDefibrillatorList(Defibrillator[] items);
+}
