@@ -60,19 +60,19 @@ public static class ServerApp
                 return Failure("Invalid phone number");
             }
 
-            var answered = state.Register(new PhoneRegistration(phone!, Query(request, "language"),
+            var consented = state.Register(new PhoneRegistration(phone!, Query(request, "language"),
                 Query(request, "device"), Query(request, "manufacturer"), Query(request, "version"),
                 Query(request, "platform"), Query(request, "appversion"), Query(request, "latitude"),
                 Query(request, "longitude"), DateTime.UtcNow));
-            log.LogInformation("Registered phone {Phone} (consent answered: {Answered})", phone, answered);
+            log.LogInformation("Registered phone {Phone} (SMS consent: {Consented})", phone, consented);
 
-            // consentstatus 1 = the number has never answered the consent question.
+            // consentstatus 1 = the number already has consent, so the app need not ask (NA).
             return Results.Json(new
             {
                 success = true,
                 result = true,
                 error_message = (string?)null,
-                consentstatus = answered ? 0 : 1
+                consentstatus = consented ? 1 : 0
             });
         });
 

@@ -30,7 +30,7 @@ public record ReceivedPosition(
     int Attempt,
     DateTime ReceivedAt);
 
-public record Consents(string[] Sms, string[] Email, string[] Answered);
+public record Consents(string[] Sms, string[] Email);
 
 /// <summary>
 /// Thread-safe in-memory state; one instance per server.
@@ -41,21 +41,18 @@ public sealed class ServerState
     private readonly Dictionary<string, PhoneRegistration> _registrations = new();
     private readonly HashSet<string> _smsConsents = new();
     private readonly HashSet<string> _emailConsents = new(StringComparer.OrdinalIgnoreCase);
-    // Numbers that have been through h113_register.php at least once (consent given or withdrawn).
-    private readonly HashSet<string> _consentAnswered = new();
     private readonly List<SmsMessage> _outbox = new();
     private readonly List<ReceivedPosition> _positions = new();
 
     /// <summary>
-    /// Stores (or replaces) the registration and tells whether the number has ever answered the
-    /// consent question.
+    /// Stores (or replaces) the registration and tells whether the number already has SMS consent.
     /// </summary>
     public bool Register(PhoneRegistration registration)
     {
         lock (_gate)
         {
             _registrations[registration.Phone] = registration;
-            return _consentAnswered.Contains(registration.Phone);
+            return _smsConsents.Contains(registration.Phone);
         }
     }
 
@@ -65,7 +62,6 @@ public sealed class ServerState
         {
             if (phone != null)
             {
-                _consentAnswered.Add(phone);
                 if (on) _smsConsents.Add(phone);
                 else _smsConsents.Remove(phone);
             }
@@ -108,8 +104,7 @@ public sealed class ServerState
         get
         {
             lock (_gate)
-                return new Consents(_smsConsents.Order().ToArray(), _emailConsents.Order().ToArray(),
-                    _consentAnswered.Order().ToArray());
+                return new Consents(_smsConsents.Order().ToArray(), _emailConsents.Order().ToArray());
         }
     }
 

@@ -106,7 +106,7 @@ public class JobTests : IAsyncLifetime
         await codePage.RegisterPhone.Execute(codePage.Code);
 
         Assert.Equal(Phone, Server.Registrations.Single().Phone);
-        Assert.Equal((Phone, ConsentAgreed.NA), (AppState.Phone, AppState.ConsentAgreed));
+        Assert.Equal((Phone, ConsentAgreed.NotSet), (AppState.Phone, AppState.ConsentAgreed));
         Assert.Equal(MainUIState.Map, main.UIState);
     }
 

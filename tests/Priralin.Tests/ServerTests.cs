@@ -39,12 +39,12 @@ public class ServerTests : IAsyncLifetime
     {
         var registered = await Api.RegisterPhoneAsync(Phone);
         Assert.True(registered.Result);
-        Assert.Equal(1, registered.ConsentStatus);
+        Assert.Equal(0, registered.ConsentStatus);
 
         var on = await Api.RegisterEmailSMSAsync(Phone, "ola@example.no");
         Assert.True(on.Success && on.MobileOn && on.EmailOn);
         Assert.Equal([Phone], State.Consents.Sms);
-        Assert.Equal(0, (await Api.RegisterPhoneAsync(Phone)).ConsentStatus);
+        Assert.Equal(1, (await Api.RegisterPhoneAsync(Phone)).ConsentStatus);
 
         var off = await Api.UnregisterEmailSMSAsync(Phone, "ola@example.no");
         Assert.True(off.Success && off.MobileOff && off.EmailOff);
