@@ -158,7 +158,7 @@ public class AppTests : IAsyncLifetime
         Until(() => AndroidHost.CurrentActivity is SettingsActivity);
         AndroidHost.Tap(View(Resource.Id.settings_coordinate_format_row)!);
         AndroidHost.Tap(Dialog().Items[0]);
-        Until(() => Text(Resource.Id.settings_coordinate_format) == "Decimal degrees");
+        Until(() => Text(Resource.Id.settings_coordinate_format) == "Desimalgrader");
         AndroidHost.PressBack();
 
         Until(() => Text(Resource.Id.current_location_info_lat_text_view) == "N 59.91000°");
