@@ -4,8 +4,6 @@ namespace Tormelia.Core.Extended;
 
 public static class Startup
 {
-    public static IHost? Host { get; private set; }
-
     /// <summary>
     /// Builds the host from the application's hooks, in the order first chance, services, view
     /// models, logging, and publishes its provider in <see cref="App.IoCProvider"/> before the last
@@ -15,7 +13,7 @@ public static class Startup
     {
         application.InitializeFirstChance();
 
-        Host = new HostBuilder()
+        var host = new HostBuilder()
             .UseContentRoot(application.ContentRoot)
             .ConfigureServices((context, services) =>
             {
@@ -26,7 +24,7 @@ public static class Startup
             .ConfigureLogging((context, builder) => application.ConfigureLogging(context, builder.Services, builder))
             .Build();
 
-        App.IoCProvider = Host.Services;
+        App.IoCProvider = host.Services;
         application.InitializeLastChance();
     }
 }
