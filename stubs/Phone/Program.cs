@@ -11,6 +11,12 @@ using Microsoft.Maui.Essentials;
 using Priralin.Droid;
 
 var inv = CultureInfo.InvariantCulture;
+if (args.Contains("--night"))
+{
+    // The phone's system setting: dark theme.
+    AndroidHost.Configuration.UiMode = Android.Content.Res.UiMode.TypeNormal | Android.Content.Res.UiMode.NightYes;
+}
+
 AndroidHost.StartApplication(() => new DroidNativeApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer));
 AndroidHost.Launch<Priralin.Droid.Activities.Main.MainActivity>();
 var reported = 0;

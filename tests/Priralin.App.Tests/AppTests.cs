@@ -19,6 +19,7 @@ using Splat;
 using Splat.ModeDetection;
 using Xunit;
 using State = AndroidX.Lifecycle.Lifecycle.State;
+using UiMode = Android.Content.Res.UiMode;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -61,6 +62,7 @@ public class AppTests : IAsyncLifetime
         }
 
         await _server.DisposeAsync();
+        AndroidHost.Configuration.UiMode = UiMode.TypeNormal | UiMode.NightNo;
     }
 
     private static View? View(int id) =>
@@ -116,6 +118,18 @@ public class AppTests : IAsyncLifetime
 
         Assert.Equal(Phone, Server.Registrations.Single().Phone);
         Assert.NotNull(View(Resource.Id.current_location_info_lat_text_view));
+    }
+
+    [Fact]
+    public void In_night_mode_the_main_screen_starts_with_the_dark_map_and_its_call_buttons()
+    {
+        AndroidHost.MoveTo(_main, State.Destroyed);
+        AndroidHost.Configuration.UiMode = UiMode.TypeNormal | UiMode.NightYes;
+
+        _main = AndroidHost.Launch<MainActivity>();
+
+        Assert.NotNull(((MapView)Find(_main.Window.DecorView, v => v is MapView)!).Map.MapStyle);
+        Assert.True(View(Resource.Id.fire_view)!.IsShown);
     }
 
     [Fact]

@@ -35,6 +35,9 @@ namespace AndroidStandIn
 
         public static Application Application => Application.Current;
 
+        /// <summary>The device's configuration, which every context's Resources reports (UiMode: night mode).</summary>
+        public static Android.Content.Res.Configuration Configuration => Android.Content.Res.Resources.System.Configuration;
+
         public static IReadOnlyList<Toast> Toasts
         {
             get
