@@ -70,9 +70,10 @@ public class CoreTests
     }
 
     [Fact]
-    public async Task GeoBoundaryService_tells_Oslo_from_Stockholm()
+    public async Task GeoBoundaryService_tells_Oslo_and_Longyearbyen_from_Stockholm()
     {
         Assert.True(await GeoBoundaryService.IsLocationInsideNorwayAsync(59.9139, 10.7522));
+        Assert.True(await GeoBoundaryService.IsLocationInsideNorwayAsync(78.22, 15.63));
         Assert.False(await GeoBoundaryService.IsLocationInsideNorwayAsync(59.3293, 18.0686));
     }
 
