@@ -1,6 +1,6 @@
 // Stands in for the app's servers, which can't be had here: the registration/consent API
 // (BaseUrl = api/, BaseUrlV3 = api/v3/), the emergency position proxies (proxy1/, proxy2/), the
-// defibrillator feed (data/) and the help-resource source (api/h113_resources.php).
+// defibrillator feed (data/), the help-resource source (api/h113_resources.php) and the info pages (info/).
 // See README.md for the settings and the state-inspection endpoints.
 using System.Globalization;
 using System.Net.Mail;
@@ -233,6 +233,15 @@ public static class ServerApp
             }
 
             return Results.Json(all[language]);
+        });
+
+        // Info pages the app opens in its web view (UrlUtil), from data/info/{language}/{page}.html.
+        app.MapGet("/info/{language}/{page}.html", (string language, string page) =>
+        {
+            var file = Path.Combine(dataDirectory, "info", language, page + ".html");
+            return Regex.IsMatch(language + page, "^[a-z-]+$") && File.Exists(file)
+                ? Results.Text(File.ReadAllText(file), "text/html; charset=utf-8")
+                : Results.NotFound();
         });
 
         // State inspection for the phone runner and the tests.

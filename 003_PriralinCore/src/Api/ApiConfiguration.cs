@@ -14,12 +14,21 @@ public class ApiConfiguration : IApiConfiguration
 
     public ApiConfiguration()
     {
-        var serverUrl = Environment.GetEnvironmentVariable(ServerUrlVariable);
-        var root = string.IsNullOrWhiteSpace(serverUrl) ? DefaultServerUrl : serverUrl.TrimEnd('/') + "/";
+        var root = Root;
         BaseUrl = root + "api/";
         BaseUrlV3 = root + "api/v3/";
         ProxyServers = new[] { root + "proxy1/", root + "proxy2/" };
         DefibrillatorProviderServerUrl = root + "data/";
+    }
+
+    /// <summary>The server root, ending in '/'; read from the environment on each call.</summary>
+    public static string Root
+    {
+        get
+        {
+            var serverUrl = Environment.GetEnvironmentVariable(ServerUrlVariable);
+            return string.IsNullOrWhiteSpace(serverUrl) ? DefaultServerUrl : serverUrl.TrimEnd('/') + "/";
+        }
     }
 
     public string BaseUrl { get; }

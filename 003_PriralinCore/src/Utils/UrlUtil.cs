@@ -1,14 +1,16 @@
+using Priralin.Core.Api;
 using Priralin.Core.ViewModels;
 
 namespace Priralin.Core.Utils;
 
 public static class UrlUtil
 {
-    private const string BaseUrl = "https://info.priralin.example";
+    // The pages are under the same server root as the API.
+    private static string BaseUrl => ApiConfiguration.Root + "info";
 
     /// <summary>
     /// The page in Norwegian for nb, nn and no, otherwise in English, e.g.
-    /// https://info.priralin.example/no/terms.html.
+    /// http://localhost:5113/info/no/terms.html.
     /// </summary>
     public static string GetUrl(InfoUrl infoUrl, string twoLetterLanguage)
     {
