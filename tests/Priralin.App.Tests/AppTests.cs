@@ -192,4 +192,26 @@ public class AppTests : IAsyncLifetime
 
         Until(() => Server.Consents.Sms.Contains(Phone));
     }
+
+    [Fact]
+    public void Consent_screen_reopened_shows_the_answer_and_withdrawing_reaches_the_server()
+    {
+        Register();
+        AndroidHost.ClickMenuItem(_main, Resource.Id.main_settings_menu_action);
+        Until(() => AndroidHost.CurrentActivity is SettingsActivity);
+        AndroidHost.Tap(View(Resource.Id.settings_consent_row)!);
+        Until(() => AndroidHost.CurrentActivity is ConsentActivity);
+        AndroidHost.Tap(View(Resource.Id.check_sms)!);
+        AndroidHost.Tap(View(Resource.Id.button_ok)!);
+        Until(() => Server.Consents.Sms.Contains(Phone) && Text(Resource.Id.settings_consent) == "Du får informasjon på SMS eller e-post");
+
+        AndroidHost.Tap(View(Resource.Id.settings_consent_row)!);
+        Until(() => AndroidHost.CurrentActivity is ConsentActivity);
+        Assert.Equal("Lagre", Text(Resource.Id.button_ok));
+        Assert.False(View(Resource.Id.button_cancel)!.IsShown);
+        AndroidHost.Tap(View(Resource.Id.check_sms)!);
+        AndroidHost.Tap(View(Resource.Id.button_ok)!);
+
+        Until(() => Server.Consents.Sms.Length == 0 && AndroidHost.CurrentActivity is SettingsActivity);
+    }
 }

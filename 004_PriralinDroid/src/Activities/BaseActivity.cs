@@ -1,5 +1,7 @@
 using Android.Content;
 using Android.OS;
+using AndroidX.Lifecycle;
+using Priralin.Droid.Activities.Main;
 using Priralin.Droid.Navigation;
 using Tormelia.Core.Extended.ViewModels;
 
@@ -12,6 +14,12 @@ namespace Priralin.Droid.Activities;
 public abstract class BaseActivity<TViewModel> : Tormelia.Droid.Extended.BaseActivity<TViewModel>
     where TViewModel : class
 {
+    /// <summary>
+    /// A screen keeps its view model in its own store, which ends it when the screen is finished, so the next
+    /// opening builds one from the current state; MainActivity's stays in the application's, as long as the process.
+    /// </summary>
+    protected override IViewModelStoreOwner ViewModelStoreOwner => this is MainActivity ? base.ViewModelStoreOwner : this;
+
     protected override void OnCreate(Bundle? savedInstanceState)
     {
         ViewModel ??= NavigationService.GetViewModel(Intent) as TViewModel;
