@@ -165,16 +165,17 @@ public class AppTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task Other_resources_list_the_groups_and_call_a_resource()
+    public async Task Other_resources_list_the_groups_and_call_a_resource_with_a_map_action()
     {
         var groups = await ServerList("/api/h113_resources.php?language=nb", "groups");
-        var resource = groups[0].GetProperty("resources")[0];
+        var resource = groups[0].GetProperty("resources").EnumerateArray().First(r => r.TryGetProperty("lat", out _));
         Register();
 
         AndroidHost.Tap(View(Resource.Id.medical_center_view)!);
         Until(() => groups.All(g => Shown(g.GetProperty("name").GetString()!) != null));
         AndroidHost.Tap((View)Shown(resource.GetProperty("name").GetString()!)!.Parent!);
         Until(() => AndroidHost.CurrentActivity is ResourceActivity);
+        Assert.NotNull(Shown("Kart"));
         AndroidHost.Tap(Shown("Ring")!);
 
         Assert.Contains(new PhoneAction(PhoneAction.Dial, resource.GetProperty("phone").GetString()!), PhoneState.Actions);

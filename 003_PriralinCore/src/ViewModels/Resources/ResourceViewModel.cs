@@ -95,7 +95,7 @@ public class ResourceViewModel : BaseViewModel
         if (resource?.Lat != null && resource?.Long != null)
         {
             var icon = ResourceType.Map;
-            var label = "Map";
+            var label = _resourcesLocalization.Map;
             var command = CreateOpenMapCommand(new Location(resource.Lat.Value, resource.Long.Value));
             quickActions.Add(new ResourceItemQuickActionViewModel(label, icon, command));
         }
