@@ -179,16 +179,17 @@ public class AppTests : IAsyncLifetime
     }
 
     [Fact]
-    public async Task Other_resources_list_the_groups_and_call_a_resource()
+    public async Task Other_resources_list_the_groups_and_call_a_resource_with_a_map_action()
     {
         var groups = await ServerList("/api/h113_resources.php?language=nb", "groups");
-        var resource = groups[0].GetProperty("resources")[0];
+        var resource = groups[0].GetProperty("resources").EnumerateArray().First(r => r.TryGetProperty("lat", out _));
         Register();
 
         AndroidHost.Tap(View(Resource.Id.medical_center_view)!);
         Until(() => groups.All(g => Shown(g.GetProperty("name").GetString()!) != null));
         AndroidHost.Tap((View)Shown(resource.GetProperty("name").GetString()!)!.Parent!);
         Until(() => AndroidHost.CurrentActivity is ResourceActivity);
+        Assert.NotNull(Shown("Kart"));
         AndroidHost.Tap(Shown("Ring")!);
 
         Assert.Contains(new PhoneAction(PhoneAction.Dial, resource.GetProperty("phone").GetString()!), PhoneState.Actions);
@@ -205,5 +206,27 @@ public class AppTests : IAsyncLifetime
         AndroidHost.Tap(View(Resource.Id.button_ok)!);
 
         Until(() => Server.Consents.Sms.Contains(Phone));
+    }
+
+    [Fact]
+    public void Consent_screen_reopened_shows_the_answer_and_withdrawing_reaches_the_server()
+    {
+        Register();
+        AndroidHost.ClickMenuItem(_main, Resource.Id.main_settings_menu_action);
+        Until(() => AndroidHost.CurrentActivity is SettingsActivity);
+        AndroidHost.Tap(View(Resource.Id.settings_consent_row)!);
+        Until(() => AndroidHost.CurrentActivity is ConsentActivity);
+        AndroidHost.Tap(View(Resource.Id.check_sms)!);
+        AndroidHost.Tap(View(Resource.Id.button_ok)!);
+        Until(() => Server.Consents.Sms.Contains(Phone) && Text(Resource.Id.settings_consent) == "Du får informasjon på SMS eller e-post");
+
+        AndroidHost.Tap(View(Resource.Id.settings_consent_row)!);
+        Until(() => AndroidHost.CurrentActivity is ConsentActivity);
+        Assert.Equal("Lagre", Text(Resource.Id.button_ok));
+        Assert.False(View(Resource.Id.button_cancel)!.IsShown);
+        AndroidHost.Tap(View(Resource.Id.check_sms)!);
+        AndroidHost.Tap(View(Resource.Id.button_ok)!);
+
+        Until(() => Server.Consents.Sms.Length == 0 && AndroidHost.CurrentActivity is SettingsActivity);
     }
 }
