@@ -1,7 +1,8 @@
 // Stand-in for Android.Graphics and Android.Graphics.Drawables: colors, geometry, ARGB bitmaps kept as pixel
 // arrays, a canvas that fills colors, circles, rectangles and bitmaps into them, and the drawables the
 // project uses. Drawables from resources know their size (PNG header, or a vector's android:width/height);
-// vector paths are not rasterized.
+// vector paths are not rasterized, and text is not painted: a bitmap lists instead which XML drawables and texts
+// were drawn into it.
 using System.Buffers.Binary;
 using System.Xml.Linq;
 using Android.Content.Res;
@@ -229,6 +230,7 @@ namespace Android.Graphics
     public sealed class Bitmap : Java.Lang.Object
     {
         private readonly int[] _pixels;
+        private readonly List<string> _drawn = new();
 
         private Bitmap(int width, int height, Config config)
         {
@@ -246,6 +248,12 @@ namespace Android.Graphics
         public int ByteCount => RowBytes * Height;
         public int AllocationByteCount => ByteCount;
 
+        /// <summary>Not Android API: what was drawn into it since it was made or erased, in order: XML drawables by
+        /// resource name, and texts.</summary>
+        public IReadOnlyList<string> Drawn => _drawn;
+
+        internal void Record(string drawn) => _drawn.Add(drawn);
+
         public static Bitmap CreateBitmap(int width, int height, Config config)
         {
             if (width <= 0 || height <= 0)
@@ -260,6 +268,7 @@ namespace Android.Graphics
         {
             CheckRecycled();
             Array.Fill(_pixels, color);
+            _drawn.Clear();
         }
 
         public int GetPixel(int x, int y)
@@ -370,6 +379,9 @@ namespace Android.Graphics
         public int Height => Bitmap?.Height ?? 0;
 
         public void SetBitmap(Bitmap? bitmap) => Bitmap = bitmap;
+
+        /// <summary>Not Android API: notes on the bitmap what is drawn where no pixels are painted.</summary>
+        internal void Record(string drawn) => Bitmap?.Record(drawn);
 
         public int Save()
         {
@@ -604,7 +616,7 @@ namespace Android.Graphics.Drawables
         }
     }
 
-    /// <summary>A drawable defined in XML (vector, shape, selector); it has a size but draws nothing.</summary>
+    /// <summary>A drawable defined in XML (vector, shape, selector); it has a size, and drawing only notes its name.</summary>
     public class VectorDrawable : Drawable
     {
         internal int Width { get; init; } = -1;
@@ -618,6 +630,10 @@ namespace Android.Graphics.Drawables
 
         public override void Draw(Canvas canvas)
         {
+            if (AndroidStandIn.ResourceTable.Find(ResourceId) is { } entry)
+            {
+                canvas.Record(entry.Name);
+            }
         }
 
         public override void SetAlpha(int alpha)

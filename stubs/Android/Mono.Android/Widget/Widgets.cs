@@ -1,6 +1,7 @@
 // Stand-in for Android.Widget (the widgets the project's layouts and code use) and Android.Text's change
-// events. Text, hint, checked state and image are kept; TextChanged / CheckedChange fire as in Android when the
-// value is set (by code, a binding, or the host typing); PerformClick on a CompoundButton toggles it.
+// events. Text, hint, checked state and image are kept (a text measures by its length and size, and is not painted);
+// TextChanged / CheckedChange fire as in Android when the value is set (by code, a binding, or the host typing);
+// PerformClick on a CompoundButton toggles it.
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
@@ -161,6 +162,24 @@ namespace Android.Widget
         public void SetTextColor(ColorStateList colors) => SetTextColor(new Color(colors.DefaultColor));
 
         public void SetTextSize(ComplexUnitType unit, float size) => TextSize = TypedValue.ApplyDimension(unit, size, Resources.DisplayMetrics);
+
+        /// <summary>No fonts here: a character is taken as half the text size wide, a line as the text size high.</summary>
+        protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
+        {
+            var lines = _text.Split('\n');
+            var width = (int)Math.Ceiling(lines.Max(l => l.Length) * TextSize / 2) + PaddingLeft + PaddingRight;
+            var height = (int)Math.Ceiling(lines.Length * TextSize) + PaddingTop + PaddingBottom;
+            SetMeasuredDimension(ResolveSize(Math.Max(width, SuggestedMinimumWidth), widthMeasureSpec), ResolveSize(Math.Max(height, SuggestedMinimumHeight), heightMeasureSpec));
+        }
+
+        /// <summary>No glyphs are painted: the text is noted on the bitmap drawn into (Bitmap.Drawn).</summary>
+        protected override void OnDraw(Canvas canvas)
+        {
+            if (_text.Length > 0)
+            {
+                canvas.Record(_text);
+            }
+        }
     }
 
     [Register("android/widget/EditText", DoNotGenerateAcw = true)]
