@@ -1,45 +1,91 @@
 // Stands in for the phone: starts the app on the Android stand-in (stubs/Android) the way Android does, then
 // reads commands from the terminal and acts on the screen like a person would. Type "help" for the commands.
+// "--new" starts as a new install: no app data, location permission not yet granted.
 using System.Globalization;
 using System.Net.Http.Json;
-using Android.App;
 using Android.Content;
+using Android.Gms.Maps;
+using Android.Gms.Maps.Model;
 using Android.Views;
+using Android.Webkit;
 using Android.Widget;
 using AndroidStandIn;
+using AndroidX.AppCompat.App;
+using Google.Android.Material.FloatingActionButton;
 using Microsoft.Maui.Essentials;
 using Priralin.Droid;
+using State = AndroidX.Lifecycle.Lifecycle.State;
 
 var inv = CultureInfo.InvariantCulture;
+PhoneState.DataDirectory = AndroidHost.DataDirectory;
+if (args.Contains("--new"))
+{
+    if (Directory.Exists(AndroidHost.DataDirectory))
+    {
+        Directory.Delete(AndroidHost.DataDirectory, true);
+    }
+
+    PhoneState.PermissionsGrantedByDefault = false;
+}
+
+// The system's permission dialog: the person answers on the next line.
+PhoneState.AnswerPermissionRequest = permission =>
+{
+    Console.Write($"[permission] {permission}: allow|deny\n> ");
+    string? answer;
+    while ((answer = Console.ReadLine()?.Trim()) is not (null or "allow" or "deny"))
+    {
+        Console.Write("allow|deny\n> ");
+    }
+
+    return answer == "allow";
+};
+
 AndroidHost.StartApplication(() => new DroidNativeApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer));
 AndroidHost.Launch<Priralin.Droid.Activities.Main.MainActivity>();
-var reported = 0;
+var (reported, intents, toasts) = (0, 0, 0);
+var views = new List<View>();
+var markers = new List<Marker>();
+GoogleMap? map = null;
 Show();
 
 while (Console.ReadLine() is { } line)
 {
-    var words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-    if (words.Length == 0)
-    {
-        continue;
-    }
-
+    var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    double D(int i) => double.Parse(words[i], inv);
     try
     {
-        switch (words[0])
+        switch (words.FirstOrDefault())
         {
-            case "tap": AndroidHost.Tap(Find(words[1])); break;
+            case null: break;
+            case "tap": AndroidHost.Tap(Clickable(Find(words[1]))); break;
             case "hold": AndroidHost.LongPress(Find(words[1])); break;
-            case "type": ((EditText)Find(words[1])).Text = words.Length > 2 ? words[2] : ""; break;
+            case "type":
+                var field = (EditText)Find(words[1]);
+                AndroidHost.RunOnMain(() => field.Text = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries).ElementAtOrDefault(2) ?? "");
+                break;
             case "menu": AndroidHost.ClickMenuItem(AndroidHost.CurrentActivity!, Id(words[1])); break;
+            case "home": AndroidHost.PressHome(AndroidHost.CurrentActivity!); break;
             case "back": AndroidHost.PressBack(); break;
-            case "button": PressDialogButton(words[1]); break;
-            case "choose": AndroidHost.Tap(AndroidHost.Dialogs.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing).Items[int.Parse(words[1], inv)]); break;
-            case "gps": DeviceLocation.Set(double.Parse(words[1], inv), double.Parse(words[2].Split(' ')[0], inv), words[2].Contains(' ') ? float.Parse(words[2].Split(' ')[1], inv) : null); break;
+            case "button": AndroidHost.PressDialogButton(ShowingDialog(), Enum.Parse<DialogButtonType>(words[1], true)); break;
+            case "choose" when AndroidHost.Popups.LastOrDefault() is { } popup: AndroidHost.ClickPopupItem(popup, popup.Menu.GetItem(int.Parse(words[1], inv)).ItemId); break;
+            case "choose": AndroidHost.Tap(ShowingDialog().Items[int.Parse(words[1], inv)]); break;
+            case "marker": AndroidHost.RunOnMain(() => map!.ClickMarker(markers[int.Parse(words[1], inv) - 1])); break;
+            case "mapclick": AndroidHost.RunOnMain(() => map!.Click(map.CameraPosition.Target)); break;
+            case "drag": AndroidHost.RunOnMain(() => map!.MoveByGesture(new LatLng(D(1), D(2)), words.Length > 3 ? (float)D(3) : map.CameraPosition.Zoom)); break;
+            case "gps" when words[1] is "on" or "off": DeviceLocation.Enabled = words[1] == "on"; break;
+            case "gps": DeviceLocation.Set(D(1), D(2), words.Length > 3 ? (float)D(3) : null); break;
+            case "pause": AndroidHost.MoveTo(AndroidHost.CurrentActivity!, State.Created); break;
+            case "resume": AndroidHost.MoveTo(AndroidHost.CurrentActivity!, State.Resumed); break;
             case "sms": await DeliverSmsAsync(); break;
-            case "wait": AndroidHost.AdvanceClock(TimeSpan.FromSeconds(double.Parse(words[1], inv))); break;
+            case "wait": AndroidHost.AdvanceClock(TimeSpan.FromSeconds(D(1))); break;
+            case "sleep": AndroidHost.RunUntil(() => false, TimeSpan.FromSeconds(D(1))); break;
             case "quit": return;
-            default: Console.WriteLine("tap|hold ID, type ID TEXT, menu ID, back, button positive|negative|neutral, choose N, gps LAT LON [ACCURACY], sms, wait SECONDS, quit"); continue;
+            default:
+                Console.WriteLine("tap|hold N|ID, type N|ID TEXT, menu ID, home, back, button positive|negative|neutral, choose N, marker N, mapclick, " +
+                                  "drag LAT LON [ZOOM], gps LAT LON [ACCURACY], gps off|on, pause, resume, sms, wait SECONDS, sleep SECONDS, quit; " +
+                                  "an empty line looks again");
+                continue;
         }
     }
     catch (Exception e) when (e is not OutOfMemoryException)
@@ -51,33 +97,80 @@ while (Console.ReadLine() is { } line)
     Show();
 }
 
-// The screen: the top activity's visible views with an id or a text, its dialog, the last toast, and what the
-// app handed to other apps since the last look.
+// The screen: the top activity's toolbar and its visible views with an id or a text (numbered), its map, dialogs
+// and popups, and since the last look the toasts and what the app handed to other apps or to the system.
 void Show()
 {
+    (views, markers, map) = (new(), new(), null);
     var activity = AndroidHost.CurrentActivity;
     Console.WriteLine($"== {activity?.GetType().Name}");
+    if (activity is AppCompatActivity { SupportActionBar.DisplayHomeAsUpEnabled: true } compat)
+    {
+        Console.WriteLine($"[toolbar] home: {compat.SupportActionBar.HomeActionContentDescription}");
+    }
+
+    foreach (var item in Items(activity == null ? null : AndroidHost.OptionsMenu(activity)).Where(i => i.IsVisible))
+    {
+        Console.WriteLine($"[toolbar] menu {Name(item.ItemId)}: {item.TitleFormatted}");
+    }
+
     if (activity != null)
     {
         Print(activity.Window.DecorView, 1);
     }
 
-    foreach (var dialog in AndroidHost.Dialogs.OfType<AndroidX.AppCompat.App.AlertDialog>().Where(d => d.IsShowing))
+    foreach (var dialog in AndroidHost.Dialogs.OfType<AlertDialog>().Where(d => d.IsShowing))
     {
-        Console.WriteLine($"[dialog] {dialog.Title} {dialog.Message}");
+        Console.WriteLine($"[dialog] {dialog.Title}");
+        if (!string.IsNullOrEmpty(dialog.Message))
+        {
+            Console.WriteLine($"  {dialog.Message.ReplaceLineEndings(" / ")}");
+        }
+
+        if (dialog.View != null)
+        {
+            Print(dialog.View, 1);
+        }
+
+        for (var i = 0; i < dialog.Items.Count; i++)
+        {
+            Console.WriteLine($"  choose {i}: {dialog.Items[i].Text}{(dialog.Items[i].Checked ? " checked" : "")}");
+        }
+
+        foreach (var which in Enum.GetValues<DialogButtonType>().Reverse())
+        {
+            if (dialog.GetButton((int)which) is { } button)
+            {
+                Console.WriteLine($"  {which.ToString().ToLowerInvariant()}: {button.Text}{(button.Enabled ? "" : " disabled")}");
+            }
+        }
     }
 
-    if (AndroidHost.LastToast is { } toast)
+    foreach (var popup in AndroidHost.Popups)
+    {
+        Console.WriteLine("[popup]");
+        foreach (var (item, i) in Items(popup.Menu).Select((item, i) => (item, i)).Where(e => e.item.IsVisible))
+        {
+            Console.WriteLine($"  choose {i}: {item.TitleFormatted}");
+        }
+    }
+
+    foreach (var toast in AndroidHost.Toasts.Skip(toasts))
     {
         Console.WriteLine($"[toast] {toast.Text}");
     }
 
     foreach (var action in PhoneState.Actions.Skip(reported))
     {
-        Console.WriteLine($"[phone] {action.Kind}: {action.Value} {action.Extra}");
+        Console.WriteLine($"[phone] {action.Kind}: {action.Value.ReplaceLineEndings(" / ")} {action.Extra}");
     }
 
-    reported = PhoneState.Actions.Count;
+    foreach (var intent in AndroidHost.StartedIntents.Skip(intents).Where(i => i.Component == null))
+    {
+        Console.WriteLine($"[system] {intent.Action} {intent.Data}");
+    }
+
+    (reported, intents, toasts) = (PhoneState.Actions.Count, AndroidHost.StartedIntents.Count, AndroidHost.Toasts.Count);
     Console.Write("> ");
 }
 
@@ -88,12 +181,20 @@ void Print(View view, int depth)
         return;
     }
 
-    var name = view.Id > 0 ? view.Resources.GetResourceEntryName(view.Id) : null;
-    var text = (view as TextView)?.Text;
-    if (name != null || !string.IsNullOrEmpty(text))
+    var name = Name(view.Id);
+    var text = (view as TextView)?.Text?.ReplaceLineEndings(" / ");
+    if (name != null || !string.IsNullOrEmpty(text) || view is EditText)
     {
-        var state = (view.Enabled ? "" : " disabled") + (view is CompoundButton { Checked: true } ? " checked" : "");
-        Console.WriteLine($"{new string(' ', depth * 2)}{view.GetType().Name} {name} {text}{state}");
+        views.Add(view);
+        var state = (view.Enabled ? "" : " disabled") + (view is CompoundButton { Checked: true } ? " checked" : "")
+                    + (view is FloatingActionButton { ImageTintList: { } tint } ? $" tint #{tint.DefaultColor:X8}" : "")
+                    + (view is WebView { Url: { } url } ? $" url {url}" : "");
+        Console.WriteLine($"{new string(' ', depth * 2)}[{views.Count}] {string.Join(" ", new[] { view.GetType().Name, name, text }.Where(s => !string.IsNullOrEmpty(s)))}{state}");
+    }
+
+    if (view is MapView { Map: var shown })
+    {
+        PrintMap(shown, depth + 1);
     }
 
     for (var i = 0; view is ViewGroup group && i < group.ChildCount; i++)
@@ -102,20 +203,55 @@ void Print(View view, int depth)
     }
 }
 
+// The map as a person sees it: its type and camera, then each marker (a cluster shows its count on the icon; a
+// defibrillator's icon gives its open state) and the open info window.
+void PrintMap(GoogleMap shown, int depth)
+{
+    var indent = new string(' ', depth * 2);
+    var camera = shown.CameraPosition;
+    string[] types = ["none", "normal", "satellite", "terrain", "hybrid"];
+    Console.WriteLine($"{indent}[map] {types[shown.MapType]}, camera {camera.Target.Latitude:F5},{camera.Target.Longitude:F5} zoom {camera.Zoom:F1}");
+    map = shown;
+    foreach (var marker in shown.Markers.Where(m => m.Visible))
+    {
+        markers.Add(marker);
+        var icon = marker.Icon?.Bitmap is { } bitmap ? string.Join(" ", bitmap.Drawn) : marker.Icon?.Source ?? "pin";
+        Console.WriteLine($"{indent}marker {markers.Count}: {marker.Position.Latitude:F5},{marker.Position.Longitude:F5} icon {icon}"
+                          + (string.IsNullOrEmpty(marker.Title) ? "" : $" title {marker.Title}") + (marker.IsInfoWindowShown ? ", info window:" : ""));
+        if (marker.IsInfoWindowShown && shown.InfoWindow is { } window)
+        {
+            Print(window, depth + 1);
+        }
+        else if (marker.IsInfoWindowShown)
+        {
+            Console.WriteLine($"{indent}  {marker.Title} {marker.Snippet}");
+        }
+    }
+}
+
+IEnumerable<IMenuItem> Items(IMenu? menu) => Enumerable.Range(0, menu?.Size() ?? 0).Select(i => menu!.GetItem(i));
+
+string? Name(int id) => id > 0 ? AndroidHost.Application.Resources.GetResourceEntryName(id) : null;
+
 int Id(string name) => AndroidHost.Application.Resources.GetIdentifier(name, "id", AndroidHost.PackageName);
 
-View Find(string name)
+// A view by its number on the screen, or by its id name (in the open dialog first).
+View Find(string which)
 {
+    if (int.TryParse(which, inv, out var number))
+    {
+        return views.ElementAtOrDefault(number - 1) ?? throw new InvalidOperationException($"no view [{number}] on the screen");
+    }
+
     var dialog = AndroidHost.Dialogs.LastOrDefault(d => d.IsShowing);
-    return dialog?.FindViewById(Id(name)) ?? AndroidHost.CurrentActivity!.FindViewById(Id(name))
-        ?? throw new InvalidOperationException($"no view {name} on the screen");
+    return dialog?.FindViewById(Id(which)) ?? AndroidHost.CurrentActivity!.FindViewById(Id(which))
+        ?? throw new InvalidOperationException($"no view {which} on the screen");
 }
 
-void PressDialogButton(string which)
-{
-    var dialog = AndroidHost.Dialogs.OfType<AndroidX.AppCompat.App.AlertDialog>().Last(d => d.IsShowing);
-    AndroidHost.PressDialogButton(dialog, Enum.Parse<DialogButtonType>(which, true));
-}
+// A finger on a view that takes no taps itself taps its nearest parent that does.
+View Clickable(View view) => !view.Clickable && view.Parent is View parent && Clickable(parent) is { Clickable: true } found ? found : view;
+
+AlertDialog ShowingDialog() => AndroidHost.Dialogs.OfType<AlertDialog>().LastOrDefault(d => d.IsShowing) ?? throw new InvalidOperationException("no dialog on the screen");
 
 // The SMS the server replacement sent to this phone's number is delivered to the app.
 async Task DeliverSmsAsync()
