@@ -11,6 +11,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Essentials;
 using Priralin.Droid;
+using Priralin.Droid.Activities;
 using Priralin.Droid.Activities.Main;
 using Priralin.Droid.Activities.Resources.Detail;
 using Priralin.Droid.Activities.Settings;
@@ -118,6 +119,23 @@ public class AppTests : IAsyncLifetime
 
         Assert.Equal(Phone, Server.Registrations.Single().Phone);
         Assert.NotNull(View(Resource.Id.current_location_info_lat_text_view));
+    }
+
+    [Fact]
+    public void Permission_page_reads_more_then_gives_access_and_shows_the_phone_page()
+    {
+        // As a new install: location permission not granted yet.
+        AndroidHost.MoveTo(_main, State.Destroyed);
+        PhoneState.PermissionsGrantedByDefault = false;
+        _main = AndroidHost.Launch<MainActivity>();
+
+        AndroidHost.Tap(View(Resource.Id.read_more_button)!);
+        Until(() => AndroidHost.CurrentActivity is WebViewActivity);
+        AndroidHost.PressBack();
+        Until(() => AndroidHost.CurrentActivity == _main);
+        AndroidHost.Tap(View(Resource.Id.give_access_button)!);
+
+        Until(() => View(Resource.Id.phone_edit_text)?.IsShown == true);
     }
 
     [Fact]

@@ -642,7 +642,11 @@ namespace AndroidX.Fragment.App
 
         internal void DispatchActivityCreated() => MoveTo(Fragment.ViewCreated);
 
-        internal void DispatchStart() => MoveTo(Fragment.Started);
+        internal void DispatchStart()
+        {
+            IsStateSaved = false;
+            MoveTo(Fragment.Started);
+        }
 
         internal void DispatchResume() => MoveTo(Fragment.Resumed);
 

@@ -190,8 +190,7 @@ namespace AndroidStandIn
 
         public static void PressDialogButton(AndroidX.AppCompat.App.AlertDialog dialog, DialogButtonType which)
         {
-            var button = dialog.GetButton((int)which) ?? throw new InvalidOperationException($"The dialog has no {which} button");
-            RunOnMain(() => button.PerformClick());
+            Tap(dialog.GetButton((int)which) ?? throw new InvalidOperationException($"The dialog has no {which} button"));
         }
 
         /// <summary>Runs an action as the main thread would, then the main looper's due work.</summary>
