@@ -115,18 +115,14 @@ public class GpsManagerGoogle :
         if (request.MinimumDistance != null)
             builder.SetMinUpdateDistanceMeters((float)request.MinimumDistance.TotalMeters);
 
-        try
-        {
-            await this.client.RequestLocationUpdates(
-                builder.Build(),
-                this.locationCallback,
-                null
-            );
-            // Set only after the request call returns without throwing; if it throws, the
-            // exception is swallowed, IsListening stays false and a later call can try again.
-            this.IsListening = true;
-        }
-        catch {}
+        await this.client.RequestLocationUpdates(
+            builder.Build(),
+            this.locationCallback,
+            null
+        );
+        // Set only after the request call returns without throwing; if it throws, the exception
+        // reaches the caller, IsListening stays false and a later call can try again.
+        this.IsListening = true;
     }
 
 

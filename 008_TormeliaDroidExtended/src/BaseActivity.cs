@@ -146,9 +146,9 @@ namespace Tormelia.Droid.Extended
                 return result;
             }
 
-            // Runs on every menu preparation without clearing first, so repeated
-            // InvalidateOptionsMenu calls within one resume add subscriptions until the next
-            // pause.
+            // Runs on every menu preparation; the previous preparation's subscriptions are
+            // cleared first, so repeated InvalidateOptionsMenu calls do not add up.
+            _menuDisposable.Clear();
             SetupMenuReactiveSubscriptions(menu, _menuDisposable);
 
             return result;
@@ -342,12 +342,12 @@ namespace Tormelia.Droid.Extended
             var viewModelDisp = new CompositeDisposable();
 
             // Skip(1) drops WhenAnyValue's initial value and StartWith puts back the current one.
-            // Distinct drops any instance already seen during this activation, even after
-            // switching away from it and back.
+            // DistinctUntilChanged drops only a repeat of the current instance, so switching back
+            // to an earlier one sets its subscriptions up again.
             this.WhenAnyValue(vm => vm.ViewModel)
                 .Skip(1)
                 .StartWith(ViewModel)
-                .Distinct()
+                .DistinctUntilChanged()
                 .Subscribe(vm =>
                 {
                     // Subscriptions of the previous view-model are dropped before those of the

@@ -216,7 +216,9 @@ namespace Tormelia.Droid.Extended
         {
             if (_viewModelProvider == null)
             {
-                return App.IoCProvider.GetRequiredService<TViewModel>();
+                return (IsViewModelRegisterRequired
+                    ? App.IoCProvider.GetRequiredService<TViewModel>()
+                    : App.IoCProvider.GetService<TViewModel>())!;
             }
 
             var existingVm = _viewModelProvider.Get<TViewModel>(GetViewModelKey());
@@ -248,7 +250,7 @@ namespace Tormelia.Droid.Extended
             this.WhenAnyValue(vm => vm.ViewModel)
                 .Skip(1)
                 .StartWith(ViewModel)
-                .Distinct()
+                .DistinctUntilChanged()
                 .Subscribe(vm =>
                 {
                     viewModelDisp.Clear();

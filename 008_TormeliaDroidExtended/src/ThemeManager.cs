@@ -31,11 +31,12 @@ namespace Tormelia.Droid.Extended
             _sharedPreferences = context.ApplicationContext?.GetSharedPreferences(SharePrefName, FileCreationMode.Private);
 
             var currentSystemTheme = GetCurrentSystemTheme(context);
-            // With nothing saved, the current system theme is the default. The theme is applied
-            // only when it differs from what the system shows now.
+            // With nothing saved, the current system theme is the default and the app follows the
+            // system. A saved theme is applied even when the system shows it now, so it stays when
+            // the system changes.
             var theme = (ThemeType) _sharedPreferences!.GetInt(ThemeStyleKey, (int) currentSystemTheme);
 
-            if (currentSystemTheme == theme)
+            if (!_sharedPreferences.Contains(ThemeStyleKey))
             {
                 return;
             }

@@ -2,6 +2,7 @@ using Android.App;
 using Android.Graphics;
 using AndroidStandIn;
 using MapsCompat;
+using MapsCompat.Extensions;
 using MapsCompat.Maps;
 using MapsCompat.Model;
 using MapsExtended;
@@ -67,6 +68,19 @@ public class MapsTests
 
         Assert.Equal(near.ToHashSet(), listener.Cluster!.Items.ToHashSet());
         Assert.Same(far, listener.Item);
+    }
+
+    [Fact]
+    public void CameraMovedWithNoOffsetToAnotherZoomCentresOnThePosition()
+    {
+        var (map, native) = NewMap();
+        map.MoveCamera(CameraUpdateFactory.NewLatLngZoom(Oslo, 5));
+        var east = new LatLng(59.91, 11.75);
+
+        map.MoveCameraWithOffset(east, new Point(0, 0), 10);
+
+        Assert.Equal(10, native.CameraPosition.Zoom);
+        Assert.Equal(11.75, native.CameraPosition.Target.Longitude, 0.001);
     }
 
     [Fact]

@@ -7,6 +7,7 @@ using Android.Views;
 using Android.Widget;
 using AndroidStandIn;
 using AndroidX.AppCompat.App;
+using AndroidX.Core.Content;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Essentials;
@@ -15,6 +16,7 @@ using Priralin.Droid.Activities;
 using Priralin.Droid.Activities.Main;
 using Priralin.Droid.Activities.Resources.Detail;
 using Priralin.Droid.Activities.Settings;
+using Priralin.Core.ViewModels.Main;
 using Priralin.Server;
 using Splat;
 using Splat.ModeDetection;
@@ -64,6 +66,7 @@ public class AppTests : IAsyncLifetime
 
         await _server.DisposeAsync();
         AndroidHost.Configuration.UiMode = UiMode.TypeNormal | UiMode.NightNo;
+        AndroidHost.UnusedAppRestrictionsStatus = UnusedAppRestrictionsConstants.Api31;
     }
 
     private static View? View(int id) =>
@@ -114,11 +117,32 @@ public class AppTests : IAsyncLifetime
     public void Registration_registers_the_phone_and_leaves_the_registration_panel()
     {
         Assert.True(View(Resource.Id.phone_edit_text)!.IsShown);
+        AndroidHost.UnusedAppRestrictionsStatus = UnusedAppRestrictionsConstants.Disabled;
 
         Register();
 
         Assert.Equal(Phone, Server.Registrations.Single().Phone);
         Assert.NotNull(View(Resource.Id.current_location_info_lat_text_view));
+        // Restrictions are off, so the app does not send the user to their settings.
+        Assert.DoesNotContain(AndroidHost.StartedIntents, i => i.Action == IntentCompat.ActionManageUnusedAppRestrictions);
+    }
+
+    [Fact]
+    public void Notification_banner_that_changes_and_changes_back_within_its_fade_shows_the_last_message()
+    {
+        var info = ReactiveUI.ReactiveCommand.Create(() => { });
+        void Show(string message) => _main.ShowNotification(NotificationViewModel.CreateInfoNotification(message, null, info));
+        AndroidHost.RunOnMain(() => Show("A"));
+        AndroidHost.AdvanceClock(TimeSpan.FromSeconds(1));
+
+        AndroidHost.RunOnMain(() =>
+        {
+            Show("B");
+            Show("A");
+        });
+        AndroidHost.AdvanceClock(TimeSpan.FromSeconds(1));
+
+        Assert.Equal("A", Text(Resource.Id.textview_label));
     }
 
     [Fact]

@@ -1,8 +1,14 @@
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using Android.App;
+using Android.Content;
 using Android.Views;
 using AndroidStandIn;
+using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
 using ReactiveUI;
 using Splat;
+using Tormelia.Droid.Extended;
 using Tormelia.Droid.Extended.Extensions;
 using Tormelia.Droid.Extended.RxPlatformExtensions;
 using Xunit;
@@ -40,6 +46,64 @@ public class ActivityTests : IDisposable
 
         AndroidHost.MoveTo(activity, State.Resumed);
         Assert.Equal((1, 2, 2, 1), (vm.Created, vm.Resumed, vm.Subscribed, vm.Unsubscribed));
+    }
+
+    [Fact]
+    public void SwitchingBackToAnEarlierViewModelBindsItAgain()
+    {
+        var activity = AndroidHost.Launch<TestActivity>();
+        var fragment = new TestFragment();
+        activity.SupportFragmentManager.BeginTransaction().Add(fragment, "f").CommitNow();
+
+        foreach (IViewFor view in new IViewFor[] { activity, fragment })
+        {
+            var a = (TestViewModel)view.ViewModel!;
+            var b = new TestViewModel();
+            view.ViewModel = b;
+            view.ViewModel = a;
+            Assert.Equal((1, 0), (a.Bound, b.Bound));
+        }
+    }
+
+    [Fact]
+    public void OptionalUnregisteredViewModelOutsideTheStoreIsNull()
+    {
+        var activity = AndroidHost.Launch<TestActivity>();
+        var fragment = new OptionalFragment();
+
+        activity.SupportFragmentManager.BeginTransaction().Add(fragment, "f").CommitNow();
+
+        Assert.Null(fragment.ViewModel);
+    }
+
+    [Fact]
+    public void MenuSubscriptionsAreReplacedOnEachPreparationAndUnboundCommandsLeaveTheItem()
+    {
+        RxAppEx.Init();
+        var activity = AndroidHost.Launch<TestActivity>();
+        AndroidHost.Idle();
+        activity.InvalidateOptionsMenu();
+        AndroidHost.Idle();
+        Assert.Equal(1, activity.MenuSubscriptions);
+
+        var item = AndroidHost.OptionsMenu(activity)!.FindItem(1)!;
+        var canExecute = new BehaviorSubject<bool>(true);
+        var binder = Locator.Current.GetServices<ICreatesCommandBinding>().MaxBy(b => b.GetAffinityForObject(typeof(IMenuItem), false))!;
+        binder.BindCommandToObject(ReactiveCommand.Create(() => { }, canExecute), item, Observable.Return<object?>(null))!.Dispose();
+        canExecute.OnNext(false);
+        Assert.True(item.IsEnabled);
+    }
+
+    [Fact]
+    public void SavedDarkThemeIsAppliedWhenTheSystemIsDarkToo()
+    {
+        AndroidHost.Configuration.UiMode = Android.Content.Res.UiMode.TypeNormal | Android.Content.Res.UiMode.NightYes;
+        Application.Context.GetSharedPreferences("theme_manager_share_pref", FileCreationMode.Private)!.Edit()!.PutInt("theme_style_key", (int)ThemeType.DarkTheme).Commit();
+
+        ThemeManager.Init(Application.Context);
+        AndroidHost.Configuration.UiMode = Android.Content.Res.UiMode.TypeNormal | Android.Content.Res.UiMode.NightNo;
+
+        Assert.Equal((ThemeType.DarkTheme, AppCompatDelegate.ModeNightYes), (ThemeManager.CurrentTheme, AppCompatDelegate.DefaultNightMode));
     }
 
     [Fact]

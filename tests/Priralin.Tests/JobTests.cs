@@ -129,6 +129,21 @@ public class JobTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task First_consent_of_a_phone_the_server_marks_NA_registers_the_ticked_sms()
+    {
+        AppState.Phone = Phone;
+        AppState.ConsentAgreed = ConsentAgreed.NA;
+        var consent = Get<ConsentViewModel>();
+
+        Assert.True(consent.ConsentSMS);
+        Assert.True(await consent.RegisterEmailSMS.CanExecute.FirstAsync());
+        Assert.True(await consent.RegisterEmailSMS.Execute());
+
+        Assert.Equal([Phone], Server.Consents.Sms);
+        Assert.Equal((true, ConsentAgreed.True), (AppState.ConsentSMS, AppState.ConsentAgreed));
+    }
+
+    [Fact]
     public async Task Settings_change_the_coordinate_format_unless_cancelled_and_remove_the_phone()
     {
         AppState.Phone = Phone;
@@ -198,5 +213,19 @@ public class JobTests : IAsyncLifetime
             new PhoneAction(PhoneAction.Clipboard, position)
         ], PhoneState.Actions);
         Get<IToastService>().Received(1).ShowToast(Arg.Any<string>(), IToastService.Duration.Short);
+    }
+
+    [Fact]
+    public void Location_panel_stops_following_readings_once_destroyed()
+    {
+        var info = CreateMain().CurrentLocationInfoViewModel;
+        info.OnCreateSetup();
+        _readings.OnNext(new Location(59.9139, 10.7522, DateTimeOffset.UtcNow));
+        var shown = info.CurrentLocationDescription;
+
+        info.OnDestroySetup();
+        _readings.OnNext(new Location(60.39, 5.32, DateTimeOffset.UtcNow));
+
+        Assert.Same(shown, info.CurrentLocationDescription);
     }
 }

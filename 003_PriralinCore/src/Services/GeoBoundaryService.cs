@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Threading.Tasks;
 using NetTopologySuite;
@@ -10,7 +10,7 @@ namespace Priralin.Core.Services;
 
 public class GeoBoundaryService
 {
-  private static readonly Dictionary<Coordinate, bool> Cache = new Dictionary<Coordinate, bool>();
+  private static readonly ConcurrentDictionary<Coordinate, bool> Cache = new ConcurrentDictionary<Coordinate, bool>();
   private static Geometry? _norwayGeometry;
 
   public static async ValueTask<bool> IsLocationInsideNorwayAsync(double lat, double lon)

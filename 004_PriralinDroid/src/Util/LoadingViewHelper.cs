@@ -21,10 +21,9 @@ public class LoadingViewHelper
 
     public void SetupReactiveSubscriptions(BaseViewModel viewModel, CompositeDisposable disp)
     {
-        // Skip(1) drops the value WhenAnyValue emits on subscribe, so the view stays Gone, as set
-        // in the constructor, until IsBusy actually changes.
+        // The value WhenAnyValue emits on subscribe is applied too, so a view model that is
+        // already busy shows the loading view at once.
         viewModel.WhenAnyValue(vm => vm.IsBusy)
-            .Skip(1)
             .Subscribe(isBusy =>
             {
                 _loadingView.Visibility = isBusy ? ViewStates.Visible : ViewStates.Gone;

@@ -17,10 +17,10 @@ namespace MapsCompat.Extensions
         public static void MoveCameraWithOffset(this ICompatMap self, LatLng position, Point offset, float zoom)
         {
             var previousZoom = self.CameraPosition.Zoom;
-            // Screen point taken at the current zoom, before any camera change.
-            var unoffsetedPoint = self.Projection.ToScreenLocation(position);
 
             self.MoveCamera(CameraUpdateFactory.ZoomTo(zoom));
+            // Screen point taken at the target zoom, where the offset is measured.
+            var unoffsetedPoint = self.Projection.ToScreenLocation(position);
             var offsetedPoint = new Point(unoffsetedPoint);
             offsetedPoint.X += offset.X;
             offsetedPoint.Y += offset.Y;

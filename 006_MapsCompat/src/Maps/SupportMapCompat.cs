@@ -87,6 +87,7 @@ namespace MapsCompat.Maps
             // The map lifecycle is tied to the view, not the fragment, so recreating the view
             // builds a new map.
             _mapLifecycle?.OnDestroy();
+            _mapLifecycle = null;
             MapView = null;
             base.OnDestroyView();
         }

@@ -19,8 +19,7 @@ namespace Tormelia.Droid.Extended.RxPlatformExtensions
             var binder = typeof(IMenuItem);
 
             // Registers for IMenuItem targets with affinity 8; the returned disposable unhooks the
-            // click listener and the parameter subscription, while the can-execute subscription
-            // stays live.
+            // click listener, the parameter subscription and the can-execute subscription.
             this.Register(binder, 8, (cmd, t, cp) =>
             {
                 // Holds the newest command parameter; the click handler reads it at click time, so
@@ -65,7 +64,7 @@ namespace Tormelia.Droid.Extended.RxPlatformExtensions
                 {
                     canExecute = x;
                     SetEnabled(menuItem, x); 
-                });
+                }).DisposeWith(subscriptions);
 
                 return subscriptions;
             });

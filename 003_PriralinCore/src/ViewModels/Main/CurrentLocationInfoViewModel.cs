@@ -108,7 +108,7 @@ public class CurrentLocationInfoViewModel : BaseViewModel
                 // provider reports no availability.
                 this.IsLocationAvailable = this._lastLocation != null | a;
             }).DisposeWith(disposable);
-        this._gpsManager.WhenReading().ObserveOn(RxApp.MainThreadScheduler).Subscribe(UpdateLocationDescription);
+        this._gpsManager.WhenReading().ObserveOn(RxApp.MainThreadScheduler).Subscribe(UpdateLocationDescription).DisposeWith(disposable);
     }
 
     private async Task<string> CopyClipboardAsync(FormattedCoordinateDescription coordinateDescription)

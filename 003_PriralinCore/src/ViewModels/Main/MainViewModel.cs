@@ -548,7 +548,7 @@ public class MainViewModel : BaseViewModel, IMainViewController
         // there yields null and the send is skipped.
         if (LastKnownLocation is null)
         {
-            LastKnownLocation = await GetLastKnownLocationAsync().ConfigureAwait(false);
+            LastKnownLocation = await GetLastKnownLocationAsync();
         }
 
         if (LastKnownLocation is null)

@@ -227,11 +227,6 @@ namespace Priralin.Core.ViewModels.Settings
                         return false;
                     }
 
-                    if (consentAgreed == ConsentAgreed.NA)
-                    {
-                        return false;
-                    }
-
                     // Without e-mail consent the address is not validated; any difference from the
                     // stored state enables the command.
                     if (!consentEmail)

@@ -37,13 +37,14 @@ namespace Priralin.Droid.Activities.Main
             set
             {
                 // Starts at the enum default, so if the first bound value equals that default, the
-                // setter returns early and the hours text keeps its layout color.
+                // setter returns early and the hours text keeps its layout color; Unknown has no
+                // color of its own.
                 if (_openingImportance == value)
                     return;
 
                 _openingImportance = value;
-                // Before the view exists, the value is only stored; SetupUserInterface never
-                // reapplies it.
+                // Before the view exists, the value is only stored; SetupUserInterface resets it,
+                // so the value bound to a new view is applied.
                 if (View is not null)
                     HandleOpeningImportance(value);
             }
@@ -65,6 +66,7 @@ namespace Priralin.Droid.Activities.Main
         protected override void SetupUserInterface(View view)
         {
             base.SetupUserInterface(view);
+            _openingImportance = default;
             _nameTextView = view.FindViewById<TextView>(Resource.Id.defibrillator_info_name_text_view);
             _isOpenTextView = view.FindViewById<TextView>(Resource.Id.defibrillator_info_is_open_text_view);
             _distanceTextView =

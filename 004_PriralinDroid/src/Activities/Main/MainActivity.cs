@@ -692,6 +692,11 @@ public class MainActivity : BaseActivity<MainViewModel>, IMainViewUIDelegate, IM
         IListenableFuture future = PackageManagerCompat.GetUnusedAppRestrictionsStatus(this);
         future.AddListener(new Runnable(() =>
             {
+                // Only restrictions that are on send the user to the settings screen.
+                if (((Integer)future.Get()!).IntValue() is not (UnusedAppRestrictionsConstants.Api30Backport
+                    or UnusedAppRestrictionsConstants.Api30 or UnusedAppRestrictionsConstants.Api31))
+                    return;
+
                 var intent = IntentCompat.CreateManageUnusedAppRestrictionsIntent(this, PackageName);
                 StartActivityForResult(intent, 5555);
                 // After the settings screen opens, any notification that was held back is shown

@@ -313,11 +313,13 @@ public class MapFragmentEx : BaseMainFragment<MapViewModel>, IMainFragment, IOnM
 
         // Items are only added when the counts differ. For example, with 40 stored defibrillators
         // and 0 on the map they are added once; while the camera keeps moving with 40 already on
-        // the map, nothing is added again.
+        // the map, nothing is added again. Each queued task replaces the items, so moves that
+        // queue several tasks before the first runs still leave each marker once.
         if (_clusterItemsAdapter.Length > 0 && _clusterManager?.ClusterItems.Count != _clusterItemsAdapter.Length)
         {
             _mapExecutor?.Execute(new Runnable(() =>
             {
+                _clusterManager?.ClearItems();
                 _clusterManager?.AddItems(_clusterItemsAdapter.ClusterItems);
                 // Adding items runs on the executor, but clustering is sent back to the UI thread.
                 Activity?.RunOnUiThread(() => _clusterManager?.Cluster());
@@ -375,7 +377,7 @@ public class MapFragmentEx : BaseMainFragment<MapViewModel>, IMainFragment, IOnM
         longitudeTextView.Text = coord.LongitudeDescription;
         distanceTextView.Text = GetString(Resource.String.current_distance_from_sos, $"{(int)accuracy} meter");
         updatedAtTextView.Text = GetString(Resource.String.current_distance_update_at,
-            location.Timestamp.ToLocalTime().ToString("hh:mm"));
+            location.Timestamp.ToLocalTime().ToString("HH:mm"));
         return inflate;
     }
 

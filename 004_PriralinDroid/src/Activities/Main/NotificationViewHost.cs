@@ -47,9 +47,12 @@ public class NotificationViewHost : ReactiveViewHost<NotificationViewModel>
         get => _textView.Text ?? string.Empty;
         set
         {
-            // An unchanged text is not animated again.
+            // An unchanged text is not animated again; a fade still running towards another text
+            // is stopped, so its end action cannot show that text.
             if (_textView.Text == value)
             {
+                _textView.ClearAnimation();
+                _textView.Alpha = 1.0f;
                 return;
             }
 

@@ -188,10 +188,12 @@ public class OverlayFragment : BaseMainFragment<MainViewModel>, IMainFragment {
         // Dispose disposables on destroy
         disp.Add(Disposable.Create(() => _locationDisposable.Disposable = Disposable.Empty));
         
+        // The property setters only tint and rebind on a change, so the current values have to be
+        // applied here once.
+        UpdateMyPositionView();
+
         // If Nothing else, subscribe to permissions
         if (IsLocationEnabled) {
-            // The property setters only rebind on a change, so the current value has to be applied
-            // here once.
             SubscribeToAutoFollow();
         } else {
             SubscribeLocationPermission();

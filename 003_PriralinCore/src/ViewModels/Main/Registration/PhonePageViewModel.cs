@@ -123,7 +123,7 @@ public class PhonePageViewModel : BaseRegistrationViewModel
         var wasCancel = false;
         try
         {
-            var cancellationToken = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+            using var cancellationToken = new CancellationTokenSource(TimeSpan.FromSeconds(10));
             var verificationCodeMessage = await _smsVerificationCodeService
                 .GetVerificationCodeAsync(cancellationToken.Token)
                 .ConfigureAwait(false);

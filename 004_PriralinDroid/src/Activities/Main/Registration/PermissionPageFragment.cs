@@ -23,7 +23,7 @@ public class PermissionPageFragment : BaseTopMainFragment<PermissionPageViewMode
         get => _hasLocationPermission;
         set {
             // Repeated values are ignored, so visibility is only set when permission actually
-            // changes.
+            // changes; SetupUserInterface resets the field, so a new view gets the bound value.
             if (_hasLocationPermission == value)
                 return;
             
@@ -42,6 +42,7 @@ public class PermissionPageFragment : BaseTopMainFragment<PermissionPageViewMode
     
     protected override void SetupUserInterface(View view) {
         base.SetupUserInterface(view);
+        _hasLocationPermission = false;
 
         // The null-forgiving operators assume the permission layout always contains these views.
         _positionTitleView = view.FindViewById<TextView>(Resource.Id.position_title_view)!;
