@@ -30,16 +30,14 @@ namespace Tormelia.Droid.Extended
 
             _sharedPreferences = context.ApplicationContext?.GetSharedPreferences(SharePrefName, FileCreationMode.Private);
 
-            var currentSystemTheme = GetCurrentSystemTheme(context);
-            // With nothing saved, the current system theme is the default and the app follows the
-            // system. A saved theme is applied even when the system shows it now, so it stays when
-            // the system changes.
-            var theme = (ThemeType) _sharedPreferences!.GetInt(ThemeStyleKey, (int) currentSystemTheme);
-
-            if (!_sharedPreferences.Contains(ThemeStyleKey))
+            // With nothing saved, the app follows the system. A saved theme is applied even when the
+            // system shows it now, so it stays when the system changes.
+            if (!_sharedPreferences!.Contains(ThemeStyleKey))
             {
                 return;
             }
+
+            var theme = (ThemeType) _sharedPreferences.GetInt(ThemeStyleKey, (int) ThemeType.SystemTheme);
 
             SetTheme(theme);
         }

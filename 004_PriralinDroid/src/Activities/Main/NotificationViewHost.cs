@@ -47,11 +47,12 @@ public class NotificationViewHost : ReactiveViewHost<NotificationViewModel>
         get => _textView.Text ?? string.Empty;
         set
         {
-            // An unchanged text is not animated again; a fade still running towards another text
-            // is stopped, so its end action cannot show that text.
+            // Any fade still running is stopped first, so its end action cannot show an older text.
+            _textView.ClearAnimation();
+
+            // An unchanged text is not animated again.
             if (_textView.Text == value)
             {
-                _textView.ClearAnimation();
                 _textView.Alpha = 1.0f;
                 return;
             }
@@ -64,8 +65,6 @@ public class NotificationViewHost : ReactiveViewHost<NotificationViewModel>
                 return;
             }
 
-            // Any fade still running is stopped before a new one starts.
-            _textView.ClearAnimation();
             _textView.Animate()!.Alpha(0.0f).SetDuration(200).WithEndAction(new Runnable(() =>
             {
                 _textView.Text = value;
