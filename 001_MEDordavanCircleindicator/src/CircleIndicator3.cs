@@ -36,11 +36,11 @@ namespace ME.Dordavan.Circleindicator
                 __args [0] = new JniArgumentValue((context == null) ? IntPtr.Zero : ((Object) context).Handle);
                 // Passing GetType() lets a managed subclass be created as its own Java type, so
                 // Java-side virtual calls reach the subclass overrides rather than this class.
-                JniObjectReference intPtr = _members.InstanceMethods.StartCreateInstance("(Landroid/content/Context;)V", GetType(), __args);
+                JniObjectReference __r = _members.InstanceMethods.StartCreateInstance("(Landroid/content/Context;)V", GetType(), __args);
                 // The handle is set between Start and Finish so that any virtual method the Java
                 // constructor calls can already find this managed object. TransferLocalRef makes
                 // this object own the reference and releases the local one.
-                SetHandle(intPtr.Handle, JniHandleOwnership.TransferLocalRef);
+                SetHandle(__r.Handle, JniHandleOwnership.TransferLocalRef);
                 // Runs the Java constructor. Its signature must be the same string passed to
                 // StartCreateInstance.
                 _members.InstanceMethods.FinishCreateInstance("(Landroid/content/Context;)V", this, __args);
@@ -59,12 +59,12 @@ namespace ME.Dordavan.Circleindicator
         {
             if (Handle != IntPtr.Zero) return;
             try {
-			JniArgumentValue* intPtr = stackalloc JniArgumentValue [2];
-			intPtr [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((Object) context).Handle);
-			intPtr [1] = new JniArgumentValue ((attrs == null) ? IntPtr.Zero : ((Object) attrs).Handle);
-			JniObjectReference intPtr2 = _members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", GetType (), (JniArgumentValue*) intPtr);
-			SetHandle (intPtr2.Handle, JniHandleOwnership.TransferLocalRef);
-			_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", this, (JniArgumentValue*) intPtr);
+			JniArgumentValue* __args = stackalloc JniArgumentValue [2];
+			__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((Object) context).Handle);
+			__args [1] = new JniArgumentValue ((attrs == null) ? IntPtr.Zero : ((Object) attrs).Handle);
+			JniObjectReference __r = _members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", GetType (), __args);
+			SetHandle (__r.Handle, JniHandleOwnership.TransferLocalRef);
+			_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;)V", this, __args);
 		} finally {
 			GC.KeepAlive (context);
 			GC.KeepAlive (attrs);
@@ -76,15 +76,15 @@ namespace ME.Dordavan.Circleindicator
         {
             if (Handle != IntPtr.Zero) return;
             try {
-			JniArgumentValue* intPtr = stackalloc JniArgumentValue [3];
-			intPtr [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((Object) context).Handle);
-			intPtr [1] = new JniArgumentValue ((attrs == null) ? IntPtr.Zero : ((Object) attrs).Handle);
+			JniArgumentValue* __args = stackalloc JniArgumentValue [3];
+			__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((Object) context).Handle);
+			__args [1] = new JniArgumentValue ((attrs == null) ? IntPtr.Zero : ((Object) attrs).Handle);
 			// Value arguments need no KeepAlive, which is why only context and attrs are kept
 			// alive below.
-			intPtr [2] = new JniArgumentValue (defStyleAttr);
-			JniObjectReference intPtr2 = _members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", GetType (), (JniArgumentValue*) intPtr);
-			SetHandle (intPtr2.Handle, JniHandleOwnership.TransferLocalRef);
-			_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", this, (JniArgumentValue*) intPtr);
+			__args [2] = new JniArgumentValue (defStyleAttr);
+			JniObjectReference __r = _members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", GetType (), __args);
+			SetHandle (__r.Handle, JniHandleOwnership.TransferLocalRef);
+			_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;I)V", this, __args);
 		} finally {
 			GC.KeepAlive (context);
 			GC.KeepAlive (attrs);
@@ -97,14 +97,14 @@ namespace ME.Dordavan.Circleindicator
         {
             if (Handle != IntPtr.Zero) return;
             try {
-			JniArgumentValue* intPtr = stackalloc JniArgumentValue [4];
-			intPtr [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((Object) context).Handle);
-			intPtr [1] = new JniArgumentValue ((attrs == null) ? IntPtr.Zero : ((Object) attrs).Handle);
-			intPtr [2] = new JniArgumentValue (defStyleAttr);
-			intPtr [3] = new JniArgumentValue (defStyleRes);
-			JniObjectReference intPtr2 = _members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;II)V", GetType (), (JniArgumentValue*) intPtr);
-			SetHandle (intPtr2.Handle, JniHandleOwnership.TransferLocalRef);
-			_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;II)V", this, (JniArgumentValue*) intPtr);
+			JniArgumentValue* __args = stackalloc JniArgumentValue [4];
+			__args [0] = new JniArgumentValue ((context == null) ? IntPtr.Zero : ((Object) context).Handle);
+			__args [1] = new JniArgumentValue ((attrs == null) ? IntPtr.Zero : ((Object) attrs).Handle);
+			__args [2] = new JniArgumentValue (defStyleAttr);
+			__args [3] = new JniArgumentValue (defStyleRes);
+			JniObjectReference __r = _members.InstanceMethods.StartCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;II)V", GetType (), __args);
+			SetHandle (__r.Handle, JniHandleOwnership.TransferLocalRef);
+			_members.InstanceMethods.FinishCreateInstance ("(Landroid/content/Context;Landroid/util/AttributeSet;II)V", this, __args);
 		} finally {
 			GC.KeepAlive (context);
 			GC.KeepAlive (attrs);
