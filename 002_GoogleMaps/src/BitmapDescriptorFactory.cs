@@ -19,9 +19,9 @@ namespace GoogleMaps
         /// The float is passed straight to the native DefaultMarker overload, which takes a hue for
         /// the default pin.
         /// </summary>
-        public IBitmapDescriptor DefaultMarker(float v)
+        public IBitmapDescriptor DefaultMarker(float hue)
         {
-            return new BitmapDescriptorWrapper(Android.Gms.Maps.Model.BitmapDescriptorFactory.DefaultMarker(v));
+            return new BitmapDescriptorWrapper(Android.Gms.Maps.Model.BitmapDescriptorFactory.DefaultMarker(hue));
         }
 
         public IBitmapDescriptor FromResource(int resId)

@@ -24,27 +24,27 @@ namespace GoogleMaps
         /// <summary>
         /// The two floats go to the native ScrollBy unchanged, in the order given.
         /// </summary>
-        public ICameraUpdate ScrollBy(float v, float v1)
+        public ICameraUpdate ScrollBy(float xPixel, float yPixel)
         {
-            return new CameraUpdateWrapper(Android.Gms.Maps.CameraUpdateFactory.ScrollBy(v, v1));
+            return new CameraUpdateWrapper(Android.Gms.Maps.CameraUpdateFactory.ScrollBy(xPixel, yPixel));
         }
 
-        public ICameraUpdate ZoomTo(float v)
+        public ICameraUpdate ZoomTo(float zoom)
         {
-            return new CameraUpdateWrapper(Android.Gms.Maps.CameraUpdateFactory.ZoomTo(v));
+            return new CameraUpdateWrapper(Android.Gms.Maps.CameraUpdateFactory.ZoomTo(zoom));
         }
 
-        public ICameraUpdate ZoomBy(float v)
+        public ICameraUpdate ZoomBy(float amount)
         {
-            return new CameraUpdateWrapper(Android.Gms.Maps.CameraUpdateFactory.ZoomBy(v));
+            return new CameraUpdateWrapper(Android.Gms.Maps.CameraUpdateFactory.ZoomBy(amount));
         }
 
         /// <summary>
         /// The point is passed to the native overload as the focus of the zoom.
         /// </summary>
-        public ICameraUpdate ZoomBy(float v, Point point)
+        public ICameraUpdate ZoomBy(float amount, Point point)
         {
-            return new CameraUpdateWrapper(Android.Gms.Maps.CameraUpdateFactory.ZoomBy(v, point));
+            return new CameraUpdateWrapper(Android.Gms.Maps.CameraUpdateFactory.ZoomBy(amount, point));
         }
 
         public ICameraUpdate NewCameraPosition(CameraPosition cameraPosition)
