@@ -25,8 +25,8 @@ public class RequestFactory : IRequestFactory
     /// </summary>
     public async Task<PositionRequest?> CreatePositionRequestAsync(EmergencyType emergencyType)
     {
-        var hasPermissions = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>().ConfigureAwait(false);
-        if (hasPermissions != PermissionStatus.Granted || string.IsNullOrEmpty(_appState.Phone))
+        var permissionStatus = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>().ConfigureAwait(false);
+        if (permissionStatus != PermissionStatus.Granted || string.IsNullOrEmpty(_appState.Phone))
         {
             _logger.LogWarning("Permissions for location is denied");
             return null;

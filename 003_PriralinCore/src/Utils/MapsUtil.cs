@@ -5,9 +5,9 @@ namespace Priralin.Core.Utils
 {
 	public static class MapsUtil
 	{
-		public static GpsCoverage GetAccuracyType(double accuracy, double divider, GpsCoverage lowValue, GpsCoverage highValue)
+		public static GpsCoverage GetAccuracyType(double accuracy, double threshold, GpsCoverage lowValue, GpsCoverage highValue)
 		{
-			return accuracy <= divider ? highValue : lowValue;
+			return accuracy <= threshold ? highValue : lowValue;
 		}
 
 

@@ -102,11 +102,11 @@ public class CurrentLocationInfoViewModel : BaseViewModel
         base.SetupCreateReactiveSubscriptions(disposable);
 
         this._gpsManager.WhenIsLocationAvailable().ObserveOn(RxApp.MainThreadScheduler)
-            .Subscribe(a =>
+            .Subscribe(isAvailable =>
             {
                 // A known last location keeps the position shown as available even when the
                 // provider reports no availability.
-                this.IsLocationAvailable = this._lastLocation != null | a;
+                this.IsLocationAvailable = this._lastLocation != null | isAvailable;
             }).DisposeWith(disposable);
         this._gpsManager.WhenReading().ObserveOn(RxApp.MainThreadScheduler).Subscribe(UpdateLocationDescription).DisposeWith(disposable);
     }

@@ -133,11 +133,11 @@ public class DefibrillatorInfoViewModel : BaseViewModel
     {
         const int intervalMinutes = 15;
 
-        var now = DateTime.Now.Minute;
-        var offsetStr = (float)now / intervalMinutes;
-        offsetStr %= 1;
-        offsetStr *= intervalMinutes;
-        var timer = Observable.Timer(TimeSpan.FromSeconds(intervalMinutes * 60 - (DateTime.Now.Second + offsetStr * 60)),
+        var minute = DateTime.Now.Minute;
+        var minuteOffset = (float)minute / intervalMinutes;
+        minuteOffset %= 1;
+        minuteOffset *= intervalMinutes;
+        var timer = Observable.Timer(TimeSpan.FromSeconds(intervalMinutes * 60 - (DateTime.Now.Second + minuteOffset * 60)),
             TimeSpan.FromMinutes(intervalMinutes));
         
         return timer.ObserveOn(RxApp.MainThreadScheduler).Subscribe(_ =>

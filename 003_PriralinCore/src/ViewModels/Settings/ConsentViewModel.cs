@@ -206,11 +206,11 @@ namespace Priralin.Core.ViewModels.Settings
             // With delete, a channel the user still keeps is passed as null so only the unticked
             // channels are unregistered; any newly ticked channel switches to registering both
             // phone and e-mail instead.
-            var apiRepsonse = await (delete
+            var apiResponse = await (delete
                 ? _apiService.UnregisterEmailSMSAsync(ConsentSMS ? null : phone, ConsentEmail ? null : email)
                 : _apiService.RegisterEmailSMSAsync(phone, email)).ConfigureAwait(false);
 
-            return UpdateAppState(apiRepsonse);
+            return UpdateAppState(apiResponse);
         }
 
         private IObservable<bool> CreateCanExecuteRegister()

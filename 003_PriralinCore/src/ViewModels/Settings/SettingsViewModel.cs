@@ -20,8 +20,8 @@ namespace Priralin.Core.ViewModels.Settings;
 public class SettingsViewModel : BaseViewModel
 {
     private readonly AppState _appState;
-    private int _showCustomNumbers;
-    private int _showHealthInfo;
+    private int _customNumberTaps;
+    private int _healthInfoTaps;
 
     public SettingsViewModel(AppState appState, IGpsManager gpsManager)
     {
@@ -104,15 +104,15 @@ public class SettingsViewModel : BaseViewModel
                 
             // The second tap unlocks; for example, taps one and two give counts 1 and 2, and only
             // 2 sets the flag.
-            _showCustomNumbers++;
-            if (_showCustomNumbers == 2) CustomNumber = true;
+            _customNumberTaps++;
+            if (_customNumberTaps == 2) CustomNumber = true;
         });
         ShowHealthInfo = ReactiveCommand.Create(() =>
         {
             if (HealthInfo) return;
                 
-            _showHealthInfo++;
-            if (_showHealthInfo == 2) HealthInfo = true;
+            _healthInfoTaps++;
+            if (_healthInfoTaps == 2) HealthInfo = true;
         });
 
         UpdateConsent = ReactiveCommand.CreateFromTask(NavigateToAsync<ConsentViewModel>);

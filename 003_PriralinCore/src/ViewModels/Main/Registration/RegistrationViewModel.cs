@@ -65,9 +65,9 @@ public class RegistrationViewModel : BaseViewModel, IRegistrationPageController
     {
         if (CurrentPageIndex == 0) return;
 
-        var nextPage = Pages[CurrentPageIndex - 1];
-        nextPage.Reset();
-        CurrentPage = nextPage;
+        var previousPage = Pages[CurrentPageIndex - 1];
+        previousPage.Reset();
+        CurrentPage = previousPage;
     }
 
     void IRegistrationPageController.Finish(RegistrationData registrationData)
