@@ -124,7 +124,7 @@ public class MainViewModel : BaseViewModel, IMainViewController
         WireCommand(SendLocation, false, true); // We don't care about error
 
         this.WhenAnyValue(vm => vm.IsRegister)
-            .ToPropertyEx(this, vm => vm.ShowMenu, !string.IsNullOrEmpty(_appState.Phone) ? true : false, false);
+            .ToPropertyEx(this, vm => vm.ShowMenu, !string.IsNullOrEmpty(_appState.Phone), false);
     }
 
     public IMainViewUIDelegate? UIDelegate
@@ -302,7 +302,7 @@ public class MainViewModel : BaseViewModel, IMainViewController
     {
         // Errors from sending the position are only logged and never reach the base handler, so a
         // failed upload shows the user nothing after the call has already started.
-        if (context == (object)SendLocation)
+        if (context == SendLocation)
         {
             Logger.LogError(exception, "Failed to send user location");
             return;
