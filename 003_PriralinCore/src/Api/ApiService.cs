@@ -167,8 +167,7 @@ public class ApiService : IApiService
                 var http = _clientFactory.CreateClient(_apiConfiguration.BaseUrl);
                 _logger.LogDebug("Request with url:{Url}", query);
                 var response = await http.GetAsync(query).ConfigureAwait(false);
-                var data = await ParseContentAsync<RegisterPhoneResponse>(response).ConfigureAwait(false);
-                return data;
+                return await ParseContentAsync<RegisterPhoneResponse>(response).ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -236,8 +235,7 @@ public class ApiService : IApiService
             {
                 _logger.LogDebug("Requesting with url:{Query}", query);
                 var response = await http.GetAsync(query).ConfigureAwait(false);
-                var responseValue = await ParseContentAsync<RegisterEmailSMSResponse>(response).ConfigureAwait(false);
-                return responseValue;
+                return await ParseContentAsync<RegisterEmailSMSResponse>(response).ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -327,7 +325,7 @@ public class ApiService : IApiService
         // Two digits with a leading zero, e.g. type 3 becomes "03".
         var emergencyTypeStr = ((int)positionRequest.EmergencyType).ToString("00");
         
-        var query = BuildQuery("sendNRDB.php", new Dictionary<string, string>
+        return BuildQuery("sendNRDB.php", new Dictionary<string, string>
         {
             ["op"] = "sendPosition",
             ["phonenumber"] = positionRequest.Phone,
@@ -338,7 +336,6 @@ public class ApiService : IApiService
             ["os"] = GetOSShort(),
             ["versjon"] = AppInfo.VersionString
         }, false, "coordinate");
-        return query;
     }
 
     private static string BuildQuery(string endPoint, Dictionary<string, string> data, bool skipEmptyValues = true, params string[] ignoreFields)

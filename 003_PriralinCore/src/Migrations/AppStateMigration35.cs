@@ -15,11 +15,9 @@ public class AppStateMigration35 : IAppStateMigration
 
     public AppStateMigration35(IPreferences preferences, IDeviceInfo deviceInfo)
     {
-        IAppStateMigration migrationHelper = deviceInfo.Platform == DevicePlatform.Android
+        _migration = deviceInfo.Platform == DevicePlatform.Android
             ? new AppStateMigrationDroid(preferences)
             : new AppStateMigrationIOS(preferences);
-
-        _migration = migrationHelper;
     }
 
     public bool CanMigrate() => _migration.CanMigrate();

@@ -39,7 +39,7 @@ public class AppStateMigration4 : IAppStateMigration
 
     public AppState Migrate()
     {
-        var appState = new AppState
+        return new AppState
         {
             Phone = _preferences.Get<string>(PrefPhoneNumber, null, PreferenceFile),
             EmergencyNumbers = GetEmergencyNumbers(),
@@ -51,8 +51,6 @@ public class AppStateMigration4 : IAppStateMigration
             ShowInfo = !_preferences.Get(PrefIsInfoClosed, false, PreferenceFile),
             MapType = _preferences.Get(PrefIsSatelliteMapType, false, PreferenceFile) ? MapType.Satellite : MapType.Terrain,
         };
-
-        return appState;
     }
 
     public void ClearPreference()

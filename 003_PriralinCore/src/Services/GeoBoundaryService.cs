@@ -83,9 +83,6 @@ public class GeoBoundaryService
     using StreamReader reader = new StreamReader(resource);
     var data = reader.ReadToEnd();
 
-    var wktReader = new WKTReader();
-    Geometry geometry = wktReader.Read(data);
-
-    return geometry;
+    return new WKTReader().Read(data);
   }
 }

@@ -16,7 +16,6 @@ public interface ISmsVerificationCodeService
   static string GenerateRandomCode()
   {
     // Upper bound is exclusive, so the code is always four digits, 1000 to 9999.
-    var code = RandomNumberGenerator.GetInt32(1000, 10000).ToString();
-    return code;
+    return RandomNumberGenerator.GetInt32(1000, 10000).ToString();
   }
 }

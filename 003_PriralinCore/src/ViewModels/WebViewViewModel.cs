@@ -40,7 +40,6 @@ public class WebViewViewModel : BaseViewModel
     /// </summary>
     public static string CreateCssScriptStyle(string style)
     {
-        var nonWindowStyle = style.ToBase64();
-        return CssStyle.Replace("_REPLACE_STYLE_", nonWindowStyle);
+        return CssStyle.Replace("_REPLACE_STYLE_", style.ToBase64());
     }
 }

@@ -48,8 +48,7 @@ public class PermissionPageViewModel : BaseRegistrationViewModel {
         if (permissionStatus.HaveAllPermission && RegistrationPageController.CurrentPage is PermissionPageViewModel) {
             RegistrationPageController.MoveNext();
         } else {
-            var permission = permissionStatus;
-            HasLocationPermission = permission.LocationStatus is PermissionStatus.Granted or PermissionStatus.Restricted;
+            HasLocationPermission = permissionStatus.LocationStatus is PermissionStatus.Granted or PermissionStatus.Restricted;
         }
         // Runs whether or not the flow advanced, so settings can open even after moving on if the
         // status asks for it.
