@@ -21,7 +21,7 @@ public class AppStateManager
     private readonly ILogger<AppStateManager> _logger;
     private readonly AppStateEqualityComparer _equalityComparer = AppStateEqualityComparer.Instance;
 
-    private AppState? _currentState;
+    private AppState? _savedState;
 
     public AppStateManager(IPreferences preferences, IAppStateMigrationManager appStateMigrationManager, IAppInfo appInfo,
         ILogger<AppStateManager> logger)
@@ -42,7 +42,7 @@ public class AppStateManager
 
         // Snapshot taken after the numbers fix, so the first change is compared against the
         // repaired values, not the stored ones.
-        _currentState = State.Clone();
+        _savedState = State.Clone();
 
         // Subscribed last so the repair above does not fire a save through this handler.
         State.PropertyChanged += (sender, args) => Save(State, args.PropertyName ?? "State changed");
@@ -85,7 +85,7 @@ public class AppStateManager
     {
         // Compares against the last saved clone, not the live object, because the live object is
         // already mutated when PropertyChanged fires.
-        if (_equalityComparer.Equals(state, _currentState))
+        if (_equalityComparer.Equals(state, _savedState))
         {
             _logger.LogDebug("Skipping updating state to preference. Because state didn't change");
             return;
@@ -97,7 +97,7 @@ public class AppStateManager
 
         // Clone so later changes to the live state do not also change the snapshot used for
         // comparison.
-        _currentState = state.Clone();
+        _savedState = state.Clone();
     }
 
     private AppState LoadJsonState()
