@@ -227,8 +227,8 @@ public class ApiService : IApiService
             ["epost"] = email
         });
 
-        var actionLogger = isRegister ? "Registering" : "Unregister";
-        using (_logger.BeginScope(actionLogger))
+        var actionName = isRegister ? "Registering" : "Unregister";
+        using (_logger.BeginScope(actionName))
         {
             var http = _clientFactory.CreateClient(_apiConfiguration.BaseUrl);
             try
@@ -239,7 +239,7 @@ public class ApiService : IApiService
             }
             catch (Exception e)
             {
-                _logger.LogError(e, "Failed to {ActionLogger} - {Phone},{Email}", actionLogger ,phone, email);
+                _logger.LogError(e, "Failed to {ActionName} - {Phone},{Email}", actionName ,phone, email);
                 throw;
             }
         }

@@ -88,12 +88,12 @@ public class DefibrillatorRepository : IDefibrillatorRepository
         disablewarningsnet = false,
         hjerte = Array.Empty<Defibrillator>()
       };
-      HttpResponseMessage network =
+      HttpResponseMessage response =
         await _httpClientFactory.CreateClient(_apiConfiguration.DefibrillatorProviderServerUrl)
           .GetAsync("h113_hjertestarter.json").ConfigureAwait(false);
-      network.EnsureSuccessStatusCode();
+      response.EnsureSuccessStatusCode();
 
-      var str = await network.Content.ReadAsStringAsync().ConfigureAwait(false);
+      var str = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
       // An empty body counts as success with no items, and overwrites the cache with an empty
       // list.

@@ -69,12 +69,12 @@ public class ResourceRepository : IResourceRepository
   {
     try
     {
-      HttpResponseMessage network =
+      HttpResponseMessage response =
         await _httpClientFactory.CreateClient(_apiConfiguration.BaseUrl)
           .GetAsync("h113_resources.php?language=" + Uri.EscapeDataString(languageCode)).ConfigureAwait(false);
-      network.EnsureSuccessStatusCode();
+      response.EnsureSuccessStatusCode();
 
-      var str = await network.Content.ReadAsStringAsync().ConfigureAwait(false);
+      var str = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
       var data = JsonConvert.DeserializeObject<Dto.Resources>(str);
       if (data?.Groups == null)
       {
