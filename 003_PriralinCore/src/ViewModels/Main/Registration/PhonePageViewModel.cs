@@ -93,14 +93,14 @@ public class PhonePageViewModel : BaseRegistrationViewModel
     private Task<VerificationResult> VerifyNumberAsync(string phone)
     {
         if (phone == "+1 111111111") return Task.FromResult(VerificationResult.WithCode(phone, "8937"));
-        var valid = PhoneUtil.ValidatePhoneNumber(phone);
+        var normalized = PhoneUtil.ValidatePhoneNumber(phone);
 
-        if (!_smsVerificationCodeService.IsSupported) return GenerateAndSendCodeAsync(valid.ResultNumber);
+        if (!_smsVerificationCodeService.IsSupported) return GenerateAndSendCodeAsync(normalized.ResultNumber);
 
         if (!_smsVerificationCodeService.RequiredSpecificToken || _specificTokenAttempts >= 2)
-            return GenerateAndSendCodeAsync(valid.ResultNumber);
+            return GenerateAndSendCodeAsync(normalized.ResultNumber);
 
-        return VerifyAndRegisterWithSpecificTokenAsync(valid.ResultNumber);
+        return VerifyAndRegisterWithSpecificTokenAsync(normalized.ResultNumber);
     }
 
     private async Task<VerificationResult> GenerateAndSendCodeAsync(string phone)
