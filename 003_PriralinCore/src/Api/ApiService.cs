@@ -167,8 +167,7 @@ public class ApiService : IApiService
                 var http = _clientFactory.CreateClient(_apiConfiguration.BaseUrl);
                 _logger.LogDebug("Request with url:{Url}", query);
                 var response = await http.GetAsync(query).ConfigureAwait(false);
-                var data = await ParseContentAsync<RegisterPhoneResponse>(response).ConfigureAwait(false);
-                return data;
+                return await ParseContentAsync<RegisterPhoneResponse>(response).ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -228,20 +227,19 @@ public class ApiService : IApiService
             ["epost"] = email
         });
 
-        var actionLogger = isRegister ? "Registering" : "Unregister";
-        using (_logger.BeginScope(actionLogger))
+        var actionName = isRegister ? "Registering" : "Unregister";
+        using (_logger.BeginScope(actionName))
         {
             var http = _clientFactory.CreateClient(_apiConfiguration.BaseUrl);
             try
             {
                 _logger.LogDebug("Requesting with url:{Query}", query);
                 var response = await http.GetAsync(query).ConfigureAwait(false);
-                var responseValue = await ParseContentAsync<RegisterEmailSMSResponse>(response).ConfigureAwait(false);
-                return responseValue;
+                return await ParseContentAsync<RegisterEmailSMSResponse>(response).ConfigureAwait(false);
             }
             catch (Exception e)
             {
-                _logger.LogError(e, "Failed to {ActionLogger} - {Phone},{Email}", actionLogger ,phone, email);
+                _logger.LogError(e, "Failed to {ActionName} - {Phone},{Email}", actionName ,phone, email);
                 throw;
             }
         }
@@ -327,7 +325,7 @@ public class ApiService : IApiService
         // Two digits with a leading zero, e.g. type 3 becomes "03".
         var emergencyTypeStr = ((int)positionRequest.EmergencyType).ToString("00");
         
-        var query = BuildQuery("sendNRDB.php", new Dictionary<string, string>
+        return BuildQuery("sendNRDB.php", new Dictionary<string, string>
         {
             ["op"] = "sendPosition",
             ["phonenumber"] = positionRequest.Phone,
@@ -338,7 +336,6 @@ public class ApiService : IApiService
             ["os"] = GetOSShort(),
             ["versjon"] = AppInfo.VersionString
         }, false, "coordinate");
-        return query;
     }
 
     private static string BuildQuery(string endPoint, Dictionary<string, string> data, bool skipEmptyValues = true, params string[] ignoreFields)
