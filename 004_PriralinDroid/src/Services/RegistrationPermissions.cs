@@ -56,13 +56,13 @@ public class RegistrationPermissions : IRegistrationPermissions
     {
         // Apps targeting API 23 and up use runtime permissions; for older targets
         // PermissionChecker also takes app ops into account.
-        var m = _context.ApplicationInfo!.TargetSdkVersion >= BuildVersionCodes.M;
+        var targetsMOrHigher = _context.ApplicationInfo!.TargetSdkVersion >= BuildVersionCodes.M;
 
         foreach (var perm in permissions)
         {
             var status = PermissionStatus.Granted;
 
-            if (m)
+            if (targetsMOrHigher)
             {
                 if (ContextCompat.CheckSelfPermission(_context, perm) != Permission.Granted)
                     status = PermissionStatus.Denied;

@@ -362,11 +362,11 @@ public class MapFragmentEx : BaseMainFragment<MapViewModel>, IMainFragment, IOnM
             return null;
         }
 
-        var inflate = LayoutInflater.FromContext(Context)!.Inflate(Resource.Layout.map_current_user_marker_tooltip, null)!;
-        var latitudeTextView = inflate.FindViewById<TextView>(Resource.Id.textview_latitude);
-        var longitudeTextView = inflate.FindViewById<TextView>(Resource.Id.textview_longitude);
-        var distanceTextView = inflate.FindViewById<TextView>(Resource.Id.textview_distance);
-        var updatedAtTextView = inflate.FindViewById<TextView>(Resource.Id.textview_updated_at);
+        var view = LayoutInflater.FromContext(Context)!.Inflate(Resource.Layout.map_current_user_marker_tooltip, null)!;
+        var latitudeTextView = view.FindViewById<TextView>(Resource.Id.textview_latitude);
+        var longitudeTextView = view.FindViewById<TextView>(Resource.Id.textview_longitude);
+        var distanceTextView = view.FindViewById<TextView>(Resource.Id.textview_distance);
+        var updatedAtTextView = view.FindViewById<TextView>(Resource.Id.textview_updated_at);
 
         var coord = ViewModel!.GetFormattedCoordinateDescription(marker.Position.Latitude, marker.Position.Longitude);
         var location = marker.GetTag<Location>(LocationTagKey)!;
@@ -378,7 +378,7 @@ public class MapFragmentEx : BaseMainFragment<MapViewModel>, IMainFragment, IOnM
         distanceTextView.Text = GetString(Resource.String.current_distance_from_sos, $"{(int)accuracy} meter");
         updatedAtTextView.Text = GetString(Resource.String.current_distance_update_at,
             location.Timestamp.ToLocalTime().ToString("HH:mm"));
-        return inflate;
+        return view;
     }
 
     View? ICompatMap.IInfoWindowAdapter.GetInfoWindow(IMarker marker)

@@ -95,7 +95,7 @@ public class NotificationViewHost : ReactiveViewHost<NotificationViewModel>
         this.OneWayBind(ViewModel!, vm => vm!.Accessibility, v => v._textView.ContentDescription).DisposeWith(disp);
         this.OneWayBind(ViewModel!, vm => vm!.NotificationType, v => v.NotificationType).DisposeWith(disp);
 
-        this.BindCommand(ViewModel!, vm => vm!.Info, vm => vm._textView).DisposeWith(disp);
+        this.BindCommand(ViewModel!, vm => vm!.Info, v => v._textView).DisposeWith(disp);
     }
 
     private void UpdateBackgroundColor(NotificationType notificationType)

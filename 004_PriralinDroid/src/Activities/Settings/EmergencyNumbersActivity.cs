@@ -107,7 +107,7 @@ public class EmergencyNumbersActivity : BaseActivity<EmergencyNumbersViewModel>
         builder.SetTitle(titleText);
         builder.SetMessage(infoText);
 
-        var textName = new EditText(this)
+        var numberEditText = new EditText(this)
         {
             Hint = hintText,
             InputType = InputTypes.ClassNumber,
@@ -116,24 +116,24 @@ public class EmergencyNumbersActivity : BaseActivity<EmergencyNumbersViewModel>
 
         // 20 dp side padding keeps the input aligned with the dialog's text, e.g. 20 dp at density
         // 2.0 gives 40 px.
-        var value = (int)System.Math.Round(PxFromDp(this, 20));
+        var padding = (int)System.Math.Round(PxFromDp(this, 20));
 
         var parent = new FrameLayout(this);
-        parent.SetPadding(value, 0, value, 0);
-        parent.AddView(textName);
+        parent.SetPadding(padding, 0, padding, 0);
+        parent.AddView(numberEditText);
 
         builder.SetView(parent);
 
         builder.SetNegativeButton(cancelText, (_, _) =>
         {
-            SoftKeyBoardUtils.HideSoftKeyboard(this, textName);
+            SoftKeyBoardUtils.HideSoftKeyboard(this, numberEditText);
             disp.Dispose();
         });
 
         builder.SetPositiveButton(okText, (_, _) =>
         {
-            SoftKeyBoardUtils.HideSoftKeyboard(this, textName);
-            UpdateCustomNumber(textView, textName.Text ?? string.Empty);
+            SoftKeyBoardUtils.HideSoftKeyboard(this, numberEditText);
+            UpdateCustomNumber(textView, numberEditText.Text ?? string.Empty);
             disp.Dispose();
         });
 
@@ -142,7 +142,7 @@ public class EmergencyNumbersActivity : BaseActivity<EmergencyNumbersViewModel>
 
         // The subscription is disposed only by the OK or Cancel handlers; closing the dialog any
         // other way leaves it alive until the EditText is collected.
-        textName
+        numberEditText
             .WhenTextChanged()
             .Subscribe(e =>
             {
