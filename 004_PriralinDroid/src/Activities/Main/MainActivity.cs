@@ -263,8 +263,7 @@ public class MainActivity : BaseActivity<MainViewModel>, IMainViewUIDelegate, IM
 
         // The subscriptions live only as long as the dialog is open. Dismiss and cancel both
         // dispose them, and a second dispose has no effect.
-        CompositeDisposable disp = null;
-        disp = new CompositeDisposable();
+        var disp = new CompositeDisposable();
         adapter.OnItemSelected.Subscribe(item =>
             {
                 ViewModel.MapViewModel.ShowMarker.SafeExecute(item);

@@ -532,8 +532,7 @@ public class MapFragmentEx : BaseMainFragment<MapViewModel>, IMainFragment, IOnM
                 list.Add(clusterItem);
             }
 
-            var array = list.ToArray();
-            return array!;
+            return list.ToArray();
         }
     }
 }

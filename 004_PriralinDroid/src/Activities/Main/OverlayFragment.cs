@@ -121,9 +121,7 @@ public class OverlayFragment : BaseMainFragment<MainViewModel>, IMainFragment {
     }
 
     public override View? OnCreateView(LayoutInflater? inflater, ViewGroup? container, Bundle? savedInstanceState) {
-        var view = inflater!.Inflate(Resource.Layout.fragment_main_overlay, container, false)!;
-
-        return view;
+        return inflater!.Inflate(Resource.Layout.fragment_main_overlay, container, false)!;
     }
 
     /// <summary>
