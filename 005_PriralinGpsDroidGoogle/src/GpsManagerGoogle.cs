@@ -33,17 +33,17 @@ public class GpsManagerGoogle :
         public IObservable<Location> LocationResult => this.onLocationResult.AsObservable();
         public IObservable<LocationAvailability> LocationAvailability => this.onLocationAvailability.AsObservable();
 
-        public override void OnLocationResult(LocationResult p0)
+        public override void OnLocationResult(LocationResult result)
         {
-            base.OnLocationResult(p0);
+            base.OnLocationResult(result);
             // Only the newest fix of each batch is published; earlier locations in the same result
             // are dropped.
-            this.onLocationResult.OnNext(p0.LastLocation.ToNet());
+            this.onLocationResult.OnNext(result.LastLocation.ToNet());
         }
-        public override void OnLocationAvailability(LocationAvailability p0)
+        public override void OnLocationAvailability(LocationAvailability locationAvailability)
         {
-            base.OnLocationAvailability(p0);
-            this.onLocationAvailability.OnNext(p0);
+            base.OnLocationAvailability(locationAvailability);
+            this.onLocationAvailability.OnNext(locationAvailability);
         }
     }
 
