@@ -74,7 +74,7 @@ namespace GoogleMaps
                 _mapView.OnResume();
             }
 
-            public void OnSavedInstanceState(Bundle outState)
+            public void OnSaveInstanceState(Bundle outState)
             {
                 _mapView.OnSaveInstanceState(outState);
             }

@@ -15,13 +15,13 @@ public class DefaultMarkerIconCache : IMarkerIconCache
 
     public IBitmapDescriptor? Get(MarkerIconOptions options)
     {
-        var key = GetStringFromMarker(options);
+        var key = GetKey(options);
         return _cache.Get(key)?.BitmapDescriptor;
     }
 
     public IBitmapDescriptor Put(MarkerIconOptions options, Bitmap bitmap)
     {
-        var key = GetStringFromMarker(options);
+        var key = GetKey(options);
         var value = new Item(bitmap);
         // A replaced entry is disposed, which also disposes its descriptor; callers still holding
         // that descriptor must not reuse it.
@@ -33,7 +33,7 @@ public class DefaultMarkerIconCache : IMarkerIconCache
     /// The key is a combined hash of every option that changes the drawn picture, so two different
     /// option sets that collide share one cache entry.
     /// </summary>
-    private static int GetStringFromMarker(MarkerIconOptions options)
+    private static int GetKey(MarkerIconOptions options)
     {
         return HashCode.Combine(options.IconId, options.BackgroundId, options.Size, options.IconPadding, options.IconTintColor, options.BackgroundTintColor);
     }

@@ -23,24 +23,24 @@ namespace MapsCompat.Maps
         /// <summary>
         /// Pixel distances on the x and y axes.
         /// </summary>
-        public static ICameraUpdate ScrollBy(float v, float v1)
+        public static ICameraUpdate ScrollBy(float xPixel, float yPixel)
         {
-            return Factory.ScrollBy(v, v1);
+            return Factory.ScrollBy(xPixel, yPixel);
         }
 
-        public static ICameraUpdate ZoomTo(float v)
+        public static ICameraUpdate ZoomTo(float zoom)
         {
-            return Factory.ZoomTo(v);
+            return Factory.ZoomTo(zoom);
         }
 
-        public static ICameraUpdate ZoomBy(float v)
+        public static ICameraUpdate ZoomBy(float amount)
         {
-            return Factory.ZoomBy(v);
+            return Factory.ZoomBy(amount);
         }
 
-        public static ICameraUpdate ZoomBy(float v, Point point)
+        public static ICameraUpdate ZoomBy(float amount, Point focus)
         {
-            return Factory.ZoomBy(v, point);
+            return Factory.ZoomBy(amount, focus);
         }
 
         public static ICameraUpdate NewCameraPosition(CameraPosition cameraPosition)

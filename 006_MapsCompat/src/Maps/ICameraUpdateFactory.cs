@@ -10,10 +10,10 @@ namespace MapsCompat.Maps
     {
         ICameraUpdate ZoomIn();
         ICameraUpdate ZoomOut();
-        ICameraUpdate ScrollBy(float v, float v1);
-        ICameraUpdate ZoomTo(float v);
-        ICameraUpdate ZoomBy(float v);
-        ICameraUpdate ZoomBy(float v, Point point);
+        ICameraUpdate ScrollBy(float xPixel, float yPixel);
+        ICameraUpdate ZoomTo(float zoom);
+        ICameraUpdate ZoomBy(float amount);
+        ICameraUpdate ZoomBy(float amount, Point focus);
         ICameraUpdate NewCameraPosition(CameraPosition cameraPosition);
         ICameraUpdate NewLatLng(LatLng latLng);
         ICameraUpdate NewLatLngZoom(LatLng latLng, float zoom);

@@ -17,7 +17,7 @@ namespace MapsCompat.Maps
 
         void OnResume();
 
-        void OnSavedInstanceState(Bundle outState);
+        void OnSaveInstanceState(Bundle outState);
 
         void OnStart();
 

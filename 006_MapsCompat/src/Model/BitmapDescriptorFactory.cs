@@ -15,9 +15,9 @@ namespace MapsCompat.Model
             return Factory.DefaultMarker();
         }
 
-        public static IBitmapDescriptor DefaultMarker(float v)
+        public static IBitmapDescriptor DefaultMarker(float hue)
         {
-            return Factory.DefaultMarker(v);
+            return Factory.DefaultMarker(hue);
         }
 
         public static IBitmapDescriptor FromResource(int resId)

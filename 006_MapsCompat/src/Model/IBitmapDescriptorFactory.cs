@@ -8,7 +8,7 @@ namespace MapsCompat.Model
     public interface IBitmapDescriptorFactory
     {
         IBitmapDescriptor DefaultMarker();
-        IBitmapDescriptor DefaultMarker(float v);
+        IBitmapDescriptor DefaultMarker(float hue);
         IBitmapDescriptor FromResource(int resId);
         IBitmapDescriptor FromAsset(string asset);
         IBitmapDescriptor FromFile(string file);
