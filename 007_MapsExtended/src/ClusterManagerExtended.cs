@@ -30,19 +30,19 @@ public class ClusterManagerExtended : IClusterManager, ICompatMap.IOnCameraIdleL
     {
         // Materialised once so the enumerable is not enumerated twice, both for the backend and
         // for the local list.
-        var i = items as ClusterItem[] ?? items.ToArray();
-        var result = _clusterManager.AddItems(i.ClearRef());
+        var itemArray = items as ClusterItem[] ?? items.ToArray();
+        var result = _clusterManager.AddItems(itemArray.ClearRef());
         if (!result)
         {
             return result;
         }
-        foreach (var ci in i)
+        foreach (var item in itemArray)
         {
             // Renderers are assigned only after the backend accepts the batch, unlike AddItem,
             // which assigns before the call.
-            ci.ClusterRenderer = Renderer;
+            item.ClusterRenderer = Renderer;
         }
-        _items.AddRange(i);
+        _items.AddRange(itemArray);
         return result;
     }
 
@@ -61,16 +61,16 @@ public class ClusterManagerExtended : IClusterManager, ICompatMap.IOnCameraIdleL
 
     public bool RemoveItems(IEnumerable<ClusterItem> items)
     {
-        var i = items as ClusterItem[] ?? items.ToArray();
-        if (!_clusterManager.RemoveItems(i.ClearRef()))
+        var itemArray = items as ClusterItem[] ?? items.ToArray();
+        if (!_clusterManager.RemoveItems(itemArray.ClearRef()))
         {
             return false;
         }
-        foreach (var ci in i)
+        foreach (var item in itemArray)
         {
             // Items the backend removed are dropped here; a false result leaves the local list
             // untouched.
-            _items.Remove(ci);
+            _items.Remove(item);
         }
         return true;
     }
