@@ -439,7 +439,7 @@ public class MainActivity : BaseActivity<MainViewModel>, IMainViewUIDelegate, IM
     {
         var title = GetString(isOpen ? Resource.String.label_header_close : Resource.String.label_header_open);
         var icon = isOpen ? Resource.Drawable.ic_arrow_back : Resource.Drawable.ic_menu;
-        if (ThemeManager.GetCurrentThemeWithSystem(this) == ThemeType.Dark)
+        if (ThemeManager.GetCurrentThemeWithSystem(this) == ThemeType.DarkTheme)
         {
             var color = ContextCompat.GetColor(this, Resource.Color.colorOnSurfaceDark);
             var drawable = ContextCompat.GetDrawable(this, icon).SetCompatTint(color);
@@ -475,7 +475,7 @@ public class MainActivity : BaseActivity<MainViewModel>, IMainViewUIDelegate, IM
             return;
         }
 
-        if (ThemeManager.GetCurrentThemeWithSystem(this) == ThemeType.Dark)
+        if (ThemeManager.GetCurrentThemeWithSystem(this) == ThemeType.DarkTheme)
         {
             icon.SetTint(ContextCompat.GetColor(this, Resource.Color.colorOnSurfaceDark));
         }

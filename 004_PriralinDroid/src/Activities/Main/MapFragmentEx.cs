@@ -145,7 +145,7 @@ public class MapFragmentEx : BaseMainFragment<MapViewModel>, IMainFragment, IOnM
 
     public void OnMapReady(ICompatMap map)
     {
-        var darkModeOn = ThemeManager.GetCurrentThemeWithSystem(global::Android.App.Application.Context) == ThemeType.Dark;
+        var darkModeOn = ThemeManager.GetCurrentThemeWithSystem(global::Android.App.Application.Context) == ThemeType.DarkTheme;
         if (darkModeOn)
         {
             map.SetMapStyle(MapStyleOptionsFactory.GetMapStyleDark(global::Android.App.Application.Context));
