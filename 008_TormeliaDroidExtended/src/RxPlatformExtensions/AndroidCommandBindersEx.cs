@@ -16,11 +16,9 @@ namespace Tormelia.Droid.Extended.RxPlatformExtensions
     {
         public AndroidCommandBindersEx()
         {
-            var binder = typeof(IMenuItem);
-
             // Registers for IMenuItem targets with affinity 8; the returned disposable unhooks the
             // click listener, the parameter subscription and the can-execute subscription.
-            this.Register(binder, 8, (cmd, t, cp) =>
+            this.Register(typeof(IMenuItem), 8, (cmd, t, cp) =>
             {
                 // Holds the newest command parameter; the click handler reads it at click time, so
                 // it is never captured once.
