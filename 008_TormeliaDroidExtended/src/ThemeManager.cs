@@ -76,14 +76,12 @@ namespace Tormelia.Droid.Extended
 
             _currentTheme = themeType;
 
-            var tempValue = themeType switch
+            AppCompatDelegate.DefaultNightMode = themeType switch
             {
                 ThemeType.DarkTheme => AppCompatDelegate.ModeNightYes,
                 ThemeType.LightTheme => AppCompatDelegate.ModeNightNo,
                 _ => IsQOrAbove() ? AppCompatDelegate.ModeNightFollowSystem : AppCompatDelegate.ModeNightAutoBattery
             };
-
-            AppCompatDelegate.DefaultNightMode = tempValue;
         }
 
         private static bool IsQOrAbove()
