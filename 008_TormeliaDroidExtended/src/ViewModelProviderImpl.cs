@@ -51,7 +51,7 @@ namespace Tormelia.Droid.Extended
 
         private string[] GetKeys()
         {
-            return ((ICollection<string>) (object) KeysMethod.Invoke(_store)!).ToArray();
+            return ((ICollection<string>) KeysMethod.Invoke(_store)!).ToArray();
         }
 
         private static readonly Java.Lang.Reflect.Method GetMethod;
